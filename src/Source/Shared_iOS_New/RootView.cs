@@ -1,0 +1,16 @@
+using CoreGraphics;
+using CoreMedia;
+using Foundation;
+using System.Runtime.Remoting;
+using UIKit;
+
+namespace Shared
+{
+    class RootView : ViewGroup
+    {
+
+        public RootView() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using UIKit;
+
+namespace Shared
+{
+    public class VerticalScrolViewLayout : ViewGroup
+    {
+        private class MyVerticalScrolViewLayout : UIScrollView
+        {
+            private WeakReference<VerticalScrolViewLayout> weakLinearLayout;
+            public MyVerticalScrolViewLayout(VerticalScrolViewLayout verticalScrolViewLayout)
+            {
+                weakLinearLayout = new WeakReference<VerticalScrolViewLayout>(verticalScrolViewLayout);
+
+                Scrolled += (sender, e) =>
+                {
+                    weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
+                    (linearLayout)?.ScrolledEventHandler?.Invoke(this, new MouseEventArgs
+                    {
+                        X = (float)(sender as MyVerticalScrolViewLayout).ContentOffset.X,
+                        Y = (float)(sender as MyVerticalScrolViewLayout).ContentOffset.Y
+                    });
+                };
+
+            }
+            public override void TouchesBegan(Foundation.NSSet touches, UIEvent evt)
+            {
+                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
+                (linearLayout)?.TouchEvent(EventActions.Down, (touches.AnyObject as UITouch).LocationInView(this));
+            }
+            public override void TouchesMoved(Foundation.NSSet touches, UIEvent evt)
+            {
+                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
+                (linearLayout)?.TouchEvent(EventActions.Move, (touches.AnyObject as UITouch).LocationInView(this));
+            }
+            public override void TouchesEnded(Foundation.NSSet touches, UIEvent evt)
+            {
+                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
+                (linearLayout)?.TouchEvent(EventActions.Up, (touches.AnyObject as UITouch).LocationInView(this));
+            }
+            public override void TouchesCancelled(Foundation.NSSet touches, UIEvent evt)
+            {
+                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
+                (linearLayout)?.TouchEvent(EventActions.Cancel, (touches.AnyObject as UITouch).LocationInView(this));
+            }
+
+            public override void AddSubview(UIView view)
+            {
+                if (view.GetType() == typeof(UIImageView) && view.Tag != int.MinValue)
+                {
+                    return;
+                }
+                base.AddSubview(view);
+            }
+
+        }
+        public EventHandler<MouseEventArgs> ScrolledEventHandler;
+        public VerticalScrolViewLayout()
+        {
+            viewGroup = new MyVerticalScrolViewLayout(this);
+            realViewGroup = viewGroup;
+        }
+
+        public override void AddChidren(View view)
+        {
+            base.AddChidren(view);
+            ReLocation();
+        }
+        public virtual void ReLocation()
+        {
+            if (viewList.Count == 0)
+            {
+                return;
+            }
+            var FramType = viewList[0].RealView.Frame;
+            FramType.Y = 0;
+            viewList[0].RealView.Frame = FramType;
+
+            for (int i = 1; i < viewList.Count; i++)
+            {
+                FramType = viewList[i].RealView.Frame;
+                FramType.Y = viewList[i - 1].RealView.Frame.Bottom;
+                viewList[i].RealView.Frame = FramType;
+            }
+
+            var vg = (viewGroup as MyVerticalScrolViewLayout);
+            vg.ContentSize = new CoreGraphics.CGSize(
+                0,
+                (float)(viewList[viewList.Count - 1].Bottom <= Height ? Height + 1 : viewList[viewList.Count - 1].Bottom));
+        }
+
+        public override void RemoveAll()
+        {
+            base.RemoveAll();
+            ReLocation();
+        }
+        internal override void Remove(View view)
+        {
+            base.Remove(view);
+            ReLocation();
+        }
+
+        public override void RemoveAt(int index)
+        {
+            base.RemoveAt(index);
+            ReLocation();
+        }
+
+        /// <summary>获取或设置此滚动视图能否滚动。 </summary>
+        public bool ScrollEnabled
+        {
+            get => (viewGroup as MyVerticalScrolViewLayout).ScrollEnabled;
+            set => (viewGroup as MyVerticalScrolViewLayout).ScrollEnabled = value;
+        }
+
+        /// <summary>
+        /// 获取滚动视图是否仍在滚动
+        /// </summary>
+        public bool Decelerating
+        {
+            get =>
+                (viewGroup as MyVerticalScrolViewLayout).Decelerating;
+        }
+
+        public bool VerticalScrollBarEnabled
+        {
+            get => (viewGroup as MyVerticalScrolViewLayout).ShowsVerticalScrollIndicator;
+            set => (viewGroup as MyVerticalScrolViewLayout).ShowsVerticalScrollIndicator = value;
+        }
+    }
+}
