@@ -1,3 +1,4 @@
+using System;
 using UIKit;
 using CoreGraphics;
 using Foundation;

@@ -1,3 +1,4 @@
+using System;
 using CoreGraphics;
 using UIKit;
 
