@@ -95,9 +95,10 @@ namespace Shared.IOS.TBL
             }
             var point = (touches.AnyObject as UITouch).LocationInView(this);
             double moveX = (double)(point.X - mTouchDownPoint.X);
-            int steps = Math.Abs(moveX) < spacing / 2
-                ? (int)Math.Round((double)(point.X - Frame.Width / 2) / spacing) // 点击
-                : (int)Math.Round(-moveX / spacing);                              // 滑动
+            double itemOffset = Math.Abs(moveX) < spacing / 2
+                ? (double)(point.X - Frame.Width / 2) / spacing // 点击
+                : -moveX / spacing;                              // 滑动
+            int steps = (int)Math.Round(itemOffset, MidpointRounding.AwayFromZero);
             int index = Math.Max(0, Math.Min(mItemViews.Length - 1, mSelectIndex + steps));
             if (index == mSelectIndex)
             {

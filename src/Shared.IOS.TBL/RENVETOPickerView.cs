@@ -149,9 +149,10 @@ namespace Shared.IOS.TBL
             }
             var point = (touches.AnyObject as UITouch).LocationInView(this);
             double moveY = (double)(point.Y - mTouchDownPoint.Y);
-            int rows = Math.Abs(moveY) < rowHeight / 2
-                ? (int)Math.Round((double)(point.Y - Frame.Height / 2) / rowHeight) // 点击
-                : (int)Math.Round(-moveY / rowHeight);                               // 拖动
+            double rowOffset = Math.Abs(moveY) < rowHeight / 2
+                ? (double)(point.Y - Frame.Height / 2) / rowHeight // 点击
+                : -moveY / rowHeight;                               // 拖动
+            int rows = (int)Math.Round(rowOffset, MidpointRounding.AwayFromZero);
             int count = ItemCount(wheel);
             int index = Math.Max(0, Math.Min(count - 1, mSelectIndexs[wheel] + rows));
             if (count == 0 || index == mSelectIndexs[wheel])

@@ -171,7 +171,7 @@ namespace Shared.IOS.TBL
                 return;
             }
             double fraction = Math.Max(0, Math.Min(1, (double)FractionAt(touch.LocationInView(this))));
-            int progress = (int)Math.Round(mMinValue + fraction * (mMaxValue - mMinValue));
+            int progress = (int)Math.Round(mMinValue + fraction * (mMaxValue - mMinValue), MidpointRounding.AwayFromZero);
             if (progress == MProgress)
             {
                 return;

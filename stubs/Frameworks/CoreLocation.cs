@@ -17,8 +17,6 @@ namespace CoreLocation
 			Latitude = latitude;
 			Longitude = longitude;
 		}
-
-		public override string ToString() => $"({Latitude}, {Longitude})";
 	}
 
 	public class CLLocation : NSObject

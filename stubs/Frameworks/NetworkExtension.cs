@@ -21,7 +21,7 @@ namespace NetworkExtension
 			IsWep = isWep;
 		}
 
-		public string Ssid { get; }
+		internal string Ssid { get; }
 		internal string Passphrase { get; }
 		internal bool IsWep { get; }
 	}

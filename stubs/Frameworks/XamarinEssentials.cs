@@ -3,7 +3,7 @@ namespace Xamarin.Essentials
 {
 	public static class DeviceInfo
 	{
-		/// <summary>The stand-in phone's model identifier (Application.PhoneType reads the number before the comma).</summary>
-		public static string Model => "iPhone10,3";
+		/// <summary>The stand-in phone's model identifier (an iPhone 8, like UIScreen's 375 x 667 points); Application.PhoneType reads the number before the comma.</summary>
+		public static string Model => "iPhone10,1";
 	}
 }

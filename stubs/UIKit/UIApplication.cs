@@ -158,7 +158,7 @@ namespace UIKit
 		{
 			if (phase == UITouchPhase.Began)
 			{
-				var view = TopView().HitTest(TopView().ConvertPointFromView(point, this), null);
+				var view = HitTest(point, null);
 				if (view == null)
 					return;
 				touch = new UITouch { View = view, Window = this, windowPoint = point, previousWindowPoint = point, Phase = phase };
@@ -216,8 +216,6 @@ namespace UIKit
 			if (phase == UITouchPhase.Ended)
 				touch = null;
 		}
-
-		UIView TopView() => rootViewController?.PresentedViewController?.View?.Superview == this ? this : this;
 
 		internal void RecognizerBegan(UIGestureRecognizer recognizer)
 		{

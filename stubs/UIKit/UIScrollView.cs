@@ -79,6 +79,14 @@ namespace UIKit
 
 		CGPoint Clamp(CGPoint p) => new CGPoint((nfloat)Math.Clamp((double)p.X, (double)MinX, (double)MaxX), (nfloat)Math.Clamp((double)p.Y, (double)MinY, (double)MaxY));
 
+		// Where the content comes to rest: inside its range, on a page when paging.
+		CGPoint RestingOffset()
+		{
+			if (PagingEnabled && Frame.Width > 0 && Frame.Height > 0)
+				return Clamp(new CGPoint((nfloat)Math.Round((double)(contentOffset.X / Frame.Width)) * Frame.Width, (nfloat)Math.Round((double)(contentOffset.Y / Frame.Height)) * Frame.Height));
+			return Clamp(contentOffset);
+		}
+
 		internal void BeginDragging(UITouch touch)
 		{
 			Dragging = Tracking = true;
@@ -98,13 +106,13 @@ namespace UIKit
 			if (touch.Phase == UITouchPhase.Ended)
 				Drag(touch);
 			Dragging = Tracking = false;
-			var target = Clamp(contentOffset);
-			if (PagingEnabled && Frame.Width > 0 && Frame.Height > 0)
-				target = Clamp(new CGPoint((nfloat)Math.Round((double)(contentOffset.X / Frame.Width)) * Frame.Width, (nfloat)Math.Round((double)(contentOffset.Y / Frame.Height)) * Frame.Height));
+			var target = RestingOffset();
 			var decelerate = target.X != contentOffset.X || target.Y != contentOffset.Y;
 			DraggingEnded?.Invoke(this, new DraggingEventArgs(decelerate));
 			if (!decelerate)
 				return;
+			// the handlers may have changed the insets (a refresh header opening)
+			target = RestingOffset();
 			Decelerating = true;
 			DecelerationStarted?.Invoke(this, EventArgs.Empty);
 			ContentOffset = target;
