@@ -167,8 +167,9 @@ namespace UIKit
 				dragging = null;
 				cancelled = false;
 				touchRecognizers = new List<UIGestureRecognizer>();
+				// A button's own tap wins over a tap recognizer on a view around it.
 				for (var v = view; v != null; v = v.Superview)
-					touchRecognizers.AddRange(v.GestureRecognizers.Where(r => r.Enabled));
+					touchRecognizers.AddRange(v.GestureRecognizers.Where(r => r.Enabled && !(v != view && view is UIButton && r is UITapGestureRecognizer)));
 				foreach (var r in touchRecognizers)
 					r.Touch(phase, point, start);
 				view.TouchesBegan(new NSSet(touch), touchEvent);

@@ -47,7 +47,6 @@ namespace Shared
 
                         RENVETOUtils.WriteLine($"pageIndex-------{index}");
                         this.CoverFlowLayout.iosUIPageControl.CurrentPage = index;
-                        this.CoverFlowLayout.PageChange?.Invoke(this.CoverFlowLayout, this.CoverFlowLayout.pageIndex);
                     }
                 };
 

@@ -180,7 +180,7 @@ namespace Shared
 		public void RemoveViewByTag (object tag)
 		{
 			for (var i = 0; i < viewList.Count; i++) {
-				if (viewList [i].Tag == tag) {
+				if (Equals (viewList [i].Tag, tag)) {
 					viewList [i].RemoveFromParent ();
 					i--;
 				}

@@ -31,6 +31,7 @@ namespace Shared
         {
             this.textView = textView;
             LineBreakMode = UILineBreakMode.MiddleTruncation;
+            UserInteractionEnabled = true;
             TextAlignment = UITextAlignment.Center;
         }
 

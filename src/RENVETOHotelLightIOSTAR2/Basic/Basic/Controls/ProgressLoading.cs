@@ -81,7 +81,7 @@ namespace Shared
 		private void EndLoading(){
 			IsStartLoading = false;
 			if (mLoadingThead != null) {
-				mLoadingThead.Abort();
+				mLoadingThead.Interrupt();
 			}
 			Progress=0;
 			mProgressLoadingView.BackgroundColor =UIColor.Clear;

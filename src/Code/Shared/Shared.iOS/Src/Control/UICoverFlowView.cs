@@ -33,6 +33,7 @@ namespace Shared
         public UICoverFlowView()
         {
             mRENVETOCoverFlow = new RENVETOCoverFlow();
+            mRENVETOCoverFlow.MSelectItemDelegate = new OnSelectChangeListener(this);
             Parents = new ViewGroup();
         }
 
