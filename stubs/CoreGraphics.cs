@@ -37,11 +37,8 @@ namespace CoreGraphics
 		public nfloat Bottom => Y + Height;
 		public nfloat GetMidX() => X + Width / 2;
 		public nfloat GetMidY() => Y + Height / 2;
-		public nfloat GetMaxX() => X + Width;
-		public nfloat GetMaxY() => Y + Height;
 		public bool Contains(CGPoint point) => point.X >= X && point.X < X + Width && point.Y >= Y && point.Y < Y + Height;
 		public bool Contains(CGRect rect) => rect.X >= X && rect.Y >= Y && rect.Right <= Right && rect.Bottom <= Bottom;
-		public bool IntersectsWith(CGRect r) => r.X < Right && X < r.Right && r.Y < Bottom && Y < r.Bottom;
 		public override string ToString() => $"{{X={X}, Y={Y}, Width={Width}, Height={Height}}}";
 	}
 
@@ -64,8 +61,6 @@ namespace CoreGraphics
 		public static CGAffineTransform Rotate(CGAffineTransform t, nfloat angle) => Multiply(MakeRotation(angle), t);
 		public static CGAffineTransform Scale(CGAffineTransform t, nfloat sx, nfloat sy) => Multiply(MakeScale(sx, sy), t);
 		public static CGAffineTransform Translate(CGAffineTransform t, nfloat tx, nfloat ty) => Multiply(MakeTranslation(tx, ty), t);
-		public bool IsIdentity => xx == 1 && yx == 0 && xy == 0 && yy == 1 && x0 == 0 && y0 == 0;
-		public CGPoint TransformPoint(CGPoint p) => new CGPoint(xx * p.X + xy * p.Y + x0, yx * p.X + yy * p.Y + y0);
 		internal SKMatrix ToSKMatrix() => new SKMatrix((float)xx, (float)xy, (float)x0, (float)yx, (float)yy, (float)y0, 0, 0, 1);
 	}
 
@@ -148,7 +143,6 @@ namespace CoreGraphics
 		public void ConcatCTM(CGAffineTransform t) => Canvas.Concat(t.ToSKMatrix());
 		public void SetBlendMode(CGBlendMode mode) => blend = mode == CGBlendMode.Copy ? SKBlendMode.Src : SKBlendMode.SrcOver;
 		public void SetFillColor(CGColor color) => fill = color.ToSKColor();
-		public void SetStrokeColor(CGColor color) => stroke = color.ToSKColor();
 		public void SetLineWidth(nfloat w) => lineWidth = (float)w;
 		public void SetLineCap(CGLineCap c) => cap = (SKStrokeCap)(int)c;
 
@@ -172,8 +166,6 @@ namespace CoreGraphics
 			path.Reset();
 			Flush();
 		}
-
-		public void AddPath(CGPath p) => path.AddPath(p.Path);
 
 		public void Clip()
 		{

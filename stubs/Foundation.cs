@@ -11,11 +11,7 @@ namespace Foundation
 {
 	public class NSObject : IDisposable
 	{
-		public virtual IntPtr Handle { get; protected set; }
-
 		public void InvokeOnMainThread(Action action) => UIKit.MainLoop.Invoke(action);
-
-		public void BeginInvokeOnMainThread(Action action) => UIKit.MainLoop.Post(action);
 
 		public static NSObject FromObject(object obj)
 		{
@@ -42,7 +38,7 @@ namespace Foundation
 		protected virtual void Dispose(bool disposing) { }
 	}
 
-	public class NSString : NSObject, IComparable<NSString>
+	public class NSString : NSObject
 	{
 		readonly string value;
 		public NSString(string str) { value = str ?? ""; }
@@ -50,7 +46,6 @@ namespace Foundation
 		public nint Length => value.Length;
 		public override bool Equals(object obj) => obj is NSString s && s.value == value;
 		public override int GetHashCode() => value.GetHashCode();
-		public int CompareTo(NSString other) => string.CompareOrdinal(value, other?.value);
 		public static implicit operator string(NSString s) => s?.value;
 		public static explicit operator NSString(string s) => s == null ? null : new NSString(s);
 
@@ -64,8 +59,6 @@ namespace Foundation
 		readonly double value;
 		public NSNumber(double value) { this.value = value; }
 		public NSNumber(float value) { this.value = value; }
-		public double DoubleValue => value;
-		public float FloatValue => (float)value;
 		public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
@@ -145,12 +138,6 @@ namespace Foundation
 		NSData(byte[] bytes) { this.bytes = bytes; }
 		public static NSData FromArray(byte[] buffer) => new NSData((byte[])buffer.Clone());
 		public static NSData FromFile(string path) => File.Exists(path) ? new NSData(File.ReadAllBytes(path)) : null;
-		public static NSData FromStream(Stream stream)
-		{
-			var ms = new MemoryStream();
-			stream.CopyTo(ms);
-			return new NSData(ms.ToArray());
-		}
 		public nuint Length => (nuint)bytes.Length;
 		public IntPtr Bytes
 		{
@@ -164,7 +151,6 @@ namespace Foundation
 		public byte[] ToArray() => (byte[])bytes.Clone();
 		/// <summary>As Objective-C prints data: &lt;hex in groups of four bytes&gt;.</summary>
 		public override string Description => "<" + string.Join(" ", Enumerable.Range(0, (bytes.Length + 3) / 4).Select(i => Convert.ToHexString(bytes, i * 4, Math.Min(4, bytes.Length - i * 4)).ToLowerInvariant())) + ">";
-		public Stream AsStream() => new MemoryStream(bytes, false);
 		public bool Save(string file, bool auxiliaryFile, out NSError error)
 		{
 			error = null;
@@ -225,7 +211,6 @@ namespace Foundation
 		public static NSUserDefaults StandardUserDefaults { get; } = new NSUserDefaults();
 		public string StringForKey(string key) { lock (values) return values.TryGetValue(key, out var v) ? v : null; }
 		public void SetString(string value, string key) { lock (values) values[key] = value; }
-		public bool Synchronize() => true;
 	}
 
 	/// <summary>The app's bundle is the folder of the running app.</summary>
@@ -233,7 +218,6 @@ namespace Foundation
 	{
 		public static NSBundle MainBundle { get; } = new NSBundle();
 		public string BundlePath => AppContext.BaseDirectory.TrimEnd('/');
-		public string ResourcePath => BundlePath;
 		public string PathForResource(string name, string ofType)
 		{
 			if (string.IsNullOrEmpty(name))

@@ -139,8 +139,6 @@ namespace UIKit
 			Hidden = false;
 		}
 
-		public void MakeKeyWindow() => UIApplication.SharedApplication.KeyWindow = this;
-
 		/// <summary>A host's touch line: "down X Y", "move X Y" or "up X Y".</summary>
 		public void SendTouchLine(string line)
 		{
@@ -274,7 +272,6 @@ namespace UIKit
 			}
 		}
 
-		public bool IsViewLoaded => view != null;
 		public virtual void LoadView() { }
 		public virtual void ViewDidLoad() { }
 		public virtual void DidReceiveMemoryWarning() { }

@@ -56,15 +56,11 @@ namespace UIKit
 		public virtual UITextAlignment TextAlignment { get; set; } = UITextAlignment.Left;
 		public virtual nint Lines { get; set; } = 1;
 		public virtual UILineBreakMode LineBreakMode { get; set; } = UILineBreakMode.TailTruncation;
-		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
-		public virtual NSAttributedString AttributedText { get => Text == null ? null : new NSAttributedString(Text, Font, TextColor); set => Text = value?.Value; }
 	}
 
 	public class UIImageView : UIView
 	{
 		public UIImageView() { UserInteractionEnabled = false; }
-		public UIImageView(CGRect frame) : base(frame) { UserInteractionEnabled = false; }
-		public UIImageView(UIImage image) : this() { Image = image; }
 		public virtual UIImage Image { get; set; }
 	}
 
@@ -111,45 +107,32 @@ namespace UIKit
 		protected void RaiseEditingDidEnd() => EditingDidEnd?.Invoke(this, EventArgs.Empty);
 	}
 
-	public enum UIButtonType { Custom, System }
-
 	public class UIButton : UIControl
 	{
 		readonly Dictionary<UIControlState, string> titles = new Dictionary<UIControlState, string>();
 		readonly Dictionary<UIControlState, UIColor> titleColors = new Dictionary<UIControlState, UIColor>();
-		readonly Dictionary<UIControlState, UIImage> images = new Dictionary<UIControlState, UIImage>();
 		readonly Dictionary<UIControlState, UIImage> backgroundImages = new Dictionary<UIControlState, UIImage>();
 		readonly UILabel titleLabel = new UILabel();
-		readonly UIImageView imageView = new UIImageView();
 
 		public UIButton() { Refresh(); }
 		public UIButton(CGRect frame) : base(frame) { Refresh(); }
-		public UIButton(UIButtonType type) { Refresh(); }
 
 		public virtual UILabel TitleLabel => titleLabel;
-		public UIImageView ImageView => imageView;
 		public virtual UILineBreakMode LineBreakMode { get => titleLabel.LineBreakMode; set => titleLabel.LineBreakMode = value; }
 		public virtual UIFont Font { get => titleLabel.Font; set => titleLabel.Font = value; }
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
-		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
-		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public override bool Selected { get => base.Selected; set { base.Selected = value; Refresh(); } }
 		public override bool Enabled { get => base.Enabled; set { base.Enabled = value; Refresh(); } }
 		public override bool Highlighted { get => base.Highlighted; set { base.Highlighted = value; Refresh(); } }
 
 		public string CurrentTitle => titleLabel.Text;
 		public UIColor CurrentTitleColor => titleLabel.TextColor;
-		public UIImage CurrentImage => imageView.Image;
 		public UIImage CurrentBackgroundImage { get; private set; }
 
 		public virtual void SetTitle(string title, UIControlState forState) { titles[forState] = title; Refresh(); }
 		public virtual void SetTitleColor(UIColor color, UIControlState forState) { titleColors[forState] = color; Refresh(); }
-		public virtual void SetImage(UIImage image, UIControlState forState) { images[forState] = image; Refresh(); }
 		public virtual void SetBackgroundImage(UIImage image, UIControlState forState) { backgroundImages[forState] = image; Refresh(); }
 		public string Title(UIControlState state) => Lookup(titles, state);
-		public UIColor TitleColor(UIControlState state) => Lookup(titleColors, state);
-		public UIImage ImageForState(UIControlState state) => Lookup(images, state);
-		public UIImage BackgroundImageForState(UIControlState state) => Lookup(backgroundImages, state);
 
 		// A state without its own value shows the normal state's.
 		static T Lookup<T>(Dictionary<UIControlState, T> values, UIControlState state) where T : class
@@ -162,7 +145,6 @@ namespace UIKit
 			var state = State;
 			titleLabel.Text = Lookup(titles, state);
 			titleLabel.TextColor = Lookup(titleColors, state) ?? UIColor.White;
-			imageView.Image = Lookup(images, state);
 			CurrentBackgroundImage = Lookup(backgroundImages, state);
 		}
 	}
@@ -175,7 +157,6 @@ namespace UIKit
 		public virtual float MinValue { get; set; }
 		public virtual float MaxValue { get; set; } = 1;
 		public virtual float Value { get => value; set => this.value = Math.Clamp(value, MinValue, Math.Max(MinValue, MaxValue)); }
-		public virtual bool Continuous { get; set; } = true;
 		public virtual UIColor MinimumTrackTintColor { get; set; }
 		public virtual UIColor MaximumTrackTintColor { get; set; }
 		public UIImage ThumbImage { get; private set; }
@@ -214,7 +195,6 @@ namespace UIKit
 	{
 		string text = "";
 		public UITextField() { }
-		public UITextField(CGRect frame) : base(frame) { }
 		public virtual string Text { get => text; set => text = value ?? ""; }
 		public virtual string Placeholder { get; set; }
 		public virtual NSAttributedString AttributedPlaceholder { get => Placeholder == null ? null : new NSAttributedString(Placeholder); set => Placeholder = value?.Value; }
@@ -258,13 +238,11 @@ namespace UIKit
 	{
 		string text = "";
 		public UITextView() { }
-		public UITextView(CGRect frame) : base(frame) { }
 		public virtual string Text { get => text; set => text = value ?? ""; }
 		public virtual UIFont Font { get; set; } = UIFont.SystemFontOfSize(12);
 		public virtual UIColor TextColor { get; set; } = UIColor.Black;
 		public virtual UITextAlignment TextAlignment { get; set; }
 		public virtual bool Editable { get; set; } = true;
-		public virtual bool Selectable { get; set; } = true;
 		public virtual UIKeyboardType KeyboardType { get; set; }
 		public virtual bool SecureTextEntry { get; set; }
 		public NSString TextContentType { get; private set; }
@@ -297,18 +275,13 @@ namespace UIKit
 	public class UIPageControl : UIControl
 	{
 		public UIPageControl() { }
-		public UIPageControl(CGRect frame) : base(frame) { }
 		public virtual nint Pages { get; set; }
 		public virtual nint CurrentPage { get; set; }
-		public virtual bool HidesForSinglePage { get; set; }
-		public virtual UIColor PageIndicatorTintColor { get; set; }
-		public virtual UIColor CurrentPageIndicatorTintColor { get; set; }
 	}
 
 	public class UIDatePicker : UIControl
 	{
 		public UIDatePicker() { }
-		public UIDatePicker(CGRect frame) : base(frame) { }
 		public virtual UIDatePickerMode Mode { get; set; } = UIDatePickerMode.DateAndTime;
 		public virtual NSDate Date { get; set; } = NSDate.Now;
 		public virtual void SetDate(NSDate date, bool animated) => Date = date;
@@ -329,7 +302,6 @@ namespace UIKit
 	public class UIWebView : UIView
 	{
 		public UIWebView() { }
-		public UIWebView(CGRect frame) : base(frame) { }
 		public bool ScalesPageToFit { get; set; }
 		public UIDataDetectorType DataDetectorTypes { get; set; }
 		public NSUrlRequest Request { get; private set; }

@@ -17,7 +17,6 @@ namespace UIKit
 
 		public CGImage CGImage { get; }
 		public UIImageOrientation Orientation { get; }
-		public nfloat CurrentScale => 1;
 		public CGSize Size => Orientation >= UIImageOrientation.Left && Orientation <= UIImageOrientation.Right || Orientation >= UIImageOrientation.LeftMirrored
 			? new CGSize(CGImage.Height, CGImage.Width) : new CGSize(CGImage.Width, CGImage.Height);
 
@@ -145,16 +144,12 @@ namespace UIKit
 	public class UIImagePickerController : UINavigationController
 	{
 		public static readonly NSString OriginalImage = new NSString("UIImagePickerControllerOriginalImage");
-		public static readonly NSString EditedImage = new NSString("UIImagePickerControllerEditedImage");
 		/// <summary>The stand-in phone has a camera at the back only.</summary>
 		public static bool IsCameraDeviceAvailable(UIImagePickerControllerCameraDevice cameraDevice) => cameraDevice == UIImagePickerControllerCameraDevice.Rear;
-		public static bool IsSourceTypeAvailable(UIImagePickerControllerSourceType sourceType) => true;
 
 		public event EventHandler<UIImagePickerMediaPickedEventArgs> FinishedPickingMedia;
 		public event EventHandler Canceled;
 		public UIImagePickerControllerSourceType SourceType { get; set; }
-		public UIImagePickerControllerCameraDevice CameraDevice { get; set; }
-		public bool AllowsEditing { get; set; }
 		public NSObject Delegate { get; set; }
 
 		public void PickImage(UIImage image)

@@ -5,8 +5,6 @@ using Foundation;
 
 namespace UIKit
 {
-	public enum UIScrollViewIndicatorStyle { Default, Black, White }
-
 	public class DraggingEventArgs : EventArgs
 	{
 		public DraggingEventArgs(bool decelerate) { Decelerate = decelerate; }
@@ -18,7 +16,6 @@ namespace UIKit
 		CGPoint contentOffset;
 
 		public UIScrollView() { ClipsToBounds = true; }
-		public UIScrollView(CGRect frame) : base(frame) { ClipsToBounds = true; }
 
 		public event EventHandler Scrolled, DraggingStarted, DecelerationStarted, DecelerationEnded, ScrollAnimationEnded;
 		public event EventHandler<DraggingEventArgs> DraggingEnded;
@@ -32,9 +29,6 @@ namespace UIKit
 		public virtual bool ScrollEnabled { get; set; } = true;
 		public virtual bool ShowsVerticalScrollIndicator { get; set; } = true;
 		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
-		public virtual bool DelaysContentTouches { get; set; } = true;
-		public virtual bool CanCancelContentTouches { get; set; } = true;
-		public virtual UIScrollViewIndicatorStyle IndicatorStyle { get; set; }
 		public bool Dragging { get; private set; }
 		public bool Tracking { get; private set; }
 		public bool Decelerating { get; private set; }

@@ -14,7 +14,6 @@ namespace UIKit
 	public enum UIViewAnimationTransition { None, FlipFromLeft, FlipFromRight, CurlUp, CurlDown }
 	[Flags] public enum UIViewAnimationOptions : ulong { CurveEaseInOut = 0, CurveLinear = 3 << 16 }
 	[Flags] public enum UIViewAutoresizing : ulong { None = 0, FlexibleLeftMargin = 1, FlexibleWidth = 2, FlexibleRightMargin = 4, FlexibleTopMargin = 8, FlexibleHeight = 16, FlexibleBottomMargin = 32 }
-	public enum UIViewContentMode { ScaleToFill, ScaleAspectFit, ScaleAspectFill, Redraw, Center }
 	[Flags] public enum UIRectCorner : ulong { TopLeft = 1, TopRight = 2, BottomLeft = 4, BottomRight = 8, AllCorners = 15 }
 	public enum UIUserInterfaceIdiom { Unspecified = -1, Phone = 0, Pad = 1 }
 	public enum UIGestureRecognizerState { Possible, Began, Changed, Ended, Cancelled, Failed, Recognized = Ended }
@@ -32,7 +31,6 @@ namespace UIKit
 		public UIColor(nfloat red, nfloat green, nfloat blue, nfloat alpha) { CGColor = new CGColor(red, green, blue, alpha); }
 		public static UIColor FromRGBA(nfloat red, nfloat green, nfloat blue, nfloat alpha) => new UIColor(red, green, blue, alpha);
 		public static UIColor FromRGBA(byte red, byte green, byte blue, byte alpha) => new UIColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
-		public static UIColor FromRGB(byte red, byte green, byte blue) => FromRGBA(red, green, blue, 255);
 		public static UIColor Clear => new UIColor(0, 0, 0, 0);
 		public static UIColor White => new UIColor(1, 1, 1, 1);
 		public static UIColor Black => new UIColor(0, 0, 0, 1);
@@ -53,10 +51,8 @@ namespace UIKit
 		UIFont(string name, nfloat size) { Name = name; PointSize = size; }
 		public static UIFont FromName(string name, nfloat size) => new UIFont(name ?? ".SFUI-Regular", size);
 		public static UIFont SystemFontOfSize(nfloat size) => new UIFont(".SFUI-Regular", size);
-		public static UIFont BoldSystemFontOfSize(nfloat size) => new UIFont(".SFUI-Semibold", size);
 		public string Name { get; }
 		public nfloat PointSize { get; }
-		public nfloat LineHeight => PointSize * 1.2f;
 	}
 
 	/// <summary>The stand-in phone's screen: fixed, 375 x 667 points.</summary>
@@ -88,9 +84,7 @@ namespace UIKit
 		public UIView View { get; internal set; }
 		public UIWindow Window { get; internal set; }
 		public UITouchPhase Phase { get; internal set; }
-		public nint TapCount { get; internal set; } = 1;
 		public CGPoint LocationInView(UIView view) => view == null ? windowPoint : view.ConvertPointFromView(windowPoint, null);
-		public CGPoint PreviousLocationInView(UIView view) => view == null ? previousWindowPoint : view.ConvertPointFromView(previousWindowPoint, null);
 	}
 
 	public class UIEvent : NSObject
@@ -161,11 +155,8 @@ namespace UIKit
 			get => frame;
 			set
 			{
-				var sizeChanged = value.Width != frame.Width || value.Height != frame.Height;
 				frame = value;
 				Layer.Frame = value;
-				if (sizeChanged)
-					LayoutSubviews();
 			}
 		}
 
@@ -189,14 +180,9 @@ namespace UIKit
 		public virtual bool Hidden { get; set; }
 		public virtual nfloat Alpha { get; set; } = 1;
 		public virtual UIColor BackgroundColor { get; set; }
-		public virtual UIColor TintColor { get; set; }
 		public virtual nint Tag { get; set; }
 		public virtual bool UserInteractionEnabled { get; set; } = true;
-		public virtual bool MultipleTouchEnabled { get; set; }
-		public virtual bool ExclusiveTouch { get; set; }
 		public virtual bool ClipsToBounds { get => Layer.MasksToBounds; set => Layer.MasksToBounds = value; }
-		public virtual bool Opaque { get; set; }
-		public virtual UIViewContentMode ContentMode { get; set; }
 		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
 		public virtual UIView Superview { get; private set; }
 		public virtual UIView[] Subviews => subviews.ToArray();
@@ -221,23 +207,6 @@ namespace UIKit
 			subviews.Add(view);
 			view.Superview = this;
 			view.MovedToSuperview();
-			if (Window != null)
-				view.NotifyMovedToWindow();
-		}
-
-		public virtual void InsertSubview(UIView view, nint atIndex)
-		{
-			AddSubview(view);
-			subviews.Remove(view);
-			subviews.Insert(Math.Clamp((int)atIndex, 0, subviews.Count), view);
-		}
-
-		public virtual void InsertSubviewBelow(UIView view, UIView siblingSubview)
-		{
-			AddSubview(view);
-			subviews.Remove(view);
-			var index = subviews.IndexOf(siblingSubview);
-			subviews.Insert(index < 0 ? 0 : index, view);
 		}
 
 		public virtual void RemoveFromSuperview()
@@ -286,26 +255,9 @@ namespace UIKit
 		}
 
 		public virtual void MovedToSuperview() { }
-		public virtual void MovedToWindow() { }
-		void NotifyMovedToWindow()
-		{
-			MovedToWindow();
-			foreach (var v in subviews.ToArray())
-				v.NotifyMovedToWindow();
-		}
 
-		public virtual void LayoutSubviews() { }
-		public virtual void SetNeedsLayout() { }
-		public virtual void LayoutIfNeeded() { }
 		public virtual void SetNeedsDisplay() { }
 		public virtual void Draw(CGRect rect) { }
-		public virtual void SizeToFit() { }
-		public virtual bool EndEditing(bool force)
-		{
-			if (UIWindow.FirstResponder is UIView v && v.IsDescendantOfView(this))
-				return v.ResignFirstResponder();
-			return true;
-		}
 
 		public void AddGestureRecognizer(UIGestureRecognizer recognizer)
 		{
@@ -359,7 +311,6 @@ namespace UIKit
 		}
 
 		public CGRect ConvertRectToView(CGRect rect, UIView toView) => new CGRect(ConvertPointToView(rect.Location, toView), rect.Size);
-		public CGRect ConvertRectFromView(CGRect rect, UIView fromView) => new CGRect(ConvertPointFromView(rect.Location, fromView), rect.Size);
 
 		public virtual bool PointInside(CGPoint point, UIEvent uievent) => Bounds.Contains(point);
 
@@ -429,7 +380,6 @@ namespace UIKit
 	public class UITapGestureRecognizer : UIGestureRecognizer
 	{
 		public UITapGestureRecognizer(Action action) : base(r => action()) { }
-		public UITapGestureRecognizer(Action<UITapGestureRecognizer> action) : base(r => action((UITapGestureRecognizer)r)) { }
 
 		internal override void Touch(UITouchPhase phase, CGPoint windowPoint, CGPoint startPoint)
 		{
@@ -449,7 +399,6 @@ namespace UIKit
 	public class UILongPressGestureRecognizer : UIGestureRecognizer
 	{
 		int touchId;
-		public UILongPressGestureRecognizer(Action action) : base(r => action()) { }
 		public UILongPressGestureRecognizer(Action<UILongPressGestureRecognizer> action) : base(r => action((UILongPressGestureRecognizer)r)) { }
 		public double MinimumPressDuration { get; set; } = 0.5;
 		public nfloat AllowableMovement { get; set; } = 10;
