@@ -104,7 +104,7 @@ namespace Shared
 
 			int show = ++shown;
 			if (duration > 0)
-				UIApplication.RunLater(duration, () =>
+				MainLoop.RunLater(duration, () =>
 				{
 					if (show == shown)
 						Dismiss();

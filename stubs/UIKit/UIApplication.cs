@@ -35,20 +35,17 @@ namespace UIKit
 		public UIWindow KeyWindow { get; internal set; }
 		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; }
 		public bool IsRegisteredForRemoteNotifications { get; private set; }
-		public readonly HashSet<nint> BackgroundTasks = new HashSet<nint>();
+		readonly HashSet<nint> backgroundTasks = new HashSet<nint>();
 
 		public void RegisterUserNotificationSettings(UIUserNotificationSettings settings) => CurrentUserNotificationSettings = settings;
 		public void RegisterForRemoteNotifications() => IsRegisteredForRemoteNotifications = true;
 		public void RegisterForRemoteNotificationTypes(UIRemoteNotificationType types) => IsRegisteredForRemoteNotifications = true;
 		public nint BeginBackgroundTask(Action expirationHandler)
 		{
-			BackgroundTasks.Add(++lastTask);
+			backgroundTasks.Add(++lastTask);
 			return lastTask;
 		}
-		public void EndBackgroundTask(nint taskId) => BackgroundTasks.Remove(taskId);
-
-		/// <summary>Runs the action on the main loop after the delay.</summary>
-		public static void RunLater(double seconds, Action action) => MainLoop.RunLater(seconds, action);
+		public void EndBackgroundTask(nint taskId) => backgroundTasks.Remove(taskId);
 
 		/// <summary>
 		/// The host: creates the application and the named delegate, launches it, then runs the main loop, which reads
