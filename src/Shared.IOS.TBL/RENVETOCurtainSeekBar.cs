@@ -3,20 +3,12 @@ using CoreGraphics;
 namespace Shared.IOS.TBL
 {
     /// <summary>
-    /// 窗帘滑动条(水平)：左边最小，右边最大。
+    /// 窗帘滑动条的共同部分：窗帘边距。
     /// </summary>
-    public class HDLOACCurtainSeekBar : RENVETOBaseSeekBar
+    public abstract class RENVETOCurtainBaseSeekBar : RENVETOBaseSeekBar
     {
         private int mCurtainPadding;
         private int mCurtainPaddingTop;
-
-        /// <summary>
-        /// 当前进度所在的X。
-        /// </summary>
-        public nfloat ProgressX
-        {
-            get { return ProgressFraction * Frame.Width; }
-        }
 
         public void SetCurtainPadding(int padding)
         {
@@ -28,6 +20,20 @@ namespace Shared.IOS.TBL
         {
             mCurtainPaddingTop = paddingTop;
             SetNeedsDisplay();
+        }
+    }
+
+    /// <summary>
+    /// 窗帘滑动条(水平)：左边最小，右边最大。
+    /// </summary>
+    public class HDLOACCurtainSeekBar : RENVETOCurtainBaseSeekBar
+    {
+        /// <summary>
+        /// 当前进度所在的X。
+        /// </summary>
+        public nfloat ProgressX
+        {
+            get { return ProgressFraction * Frame.Width; }
         }
 
         protected override nfloat FractionAt(CGPoint point)
@@ -39,29 +45,14 @@ namespace Shared.IOS.TBL
     /// <summary>
     /// 卷帘滑动条(垂直)：上边最大，下边最小。
     /// </summary>
-    public class RENVETORollCurtainSeekBar : RENVETOBaseSeekBar
+    public class RENVETORollCurtainSeekBar : RENVETOCurtainBaseSeekBar
     {
-        private int mCurtainPadding;
-        private int mCurtainPaddingTop;
-
         /// <summary>
         /// 当前进度所在的Y。
         /// </summary>
         public nfloat ProgressY
         {
             get { return (1 - ProgressFraction) * Frame.Height; }
-        }
-
-        public void SetCurtainPadding(int padding)
-        {
-            mCurtainPadding = padding;
-            SetNeedsDisplay();
-        }
-
-        public void SetCurtainPaddingTop(int paddingTop)
-        {
-            mCurtainPaddingTop = paddingTop;
-            SetNeedsDisplay();
         }
 
         protected override nfloat FractionAt(CGPoint point)

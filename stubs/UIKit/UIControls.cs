@@ -253,21 +253,21 @@ namespace UIKit
 		internal override void DidBecomeFirstResponder() => ProtocolCall.TryCall(Delegate, "textViewDidBeginEditing:", "EditingStarted", out _, this);
 		internal override void DidResignFirstResponder() => ProtocolCall.TryCall(Delegate, "textViewDidEndEditing:", "EditingEnded", out _, this);
 
-		public virtual void InsertText(string str)
-		{
-			if (ProtocolCall.TryCall(Delegate, "textView:shouldChangeTextInRange:replacementText:", "ShouldChangeText", out var ok, this, new NSRange(text.Length, 0), str) && ok is false)
-				return;
-			Text += str;
-			ProtocolCall.TryCall(Delegate, "textViewDidChange:", "Changed", out _, this);
-		}
+		public virtual void InsertText(string str) => ReplaceEnd(0, str);
 
 		public virtual void DeleteBackward()
 		{
-			if (Text.Length == 0)
+			if (Text.Length > 0)
+				ReplaceEnd(1, "");
+		}
+
+		// The keyboard edits the end of the text: the delegate may refuse the change, and hears of it once made.
+		void ReplaceEnd(int length, string replacement)
+		{
+			var range = new NSRange(text.Length - length, length);
+			if (ProtocolCall.TryCall(Delegate, "textView:shouldChangeTextInRange:replacementText:", "ShouldChangeText", out var ok, this, range, replacement) && ok is false)
 				return;
-			if (ProtocolCall.TryCall(Delegate, "textView:shouldChangeTextInRange:replacementText:", "ShouldChangeText", out var ok, this, new NSRange(text.Length - 1, 1), "") && ok is false)
-				return;
-			Text = Text.Substring(0, Text.Length - 1);
+			Text = text.Substring(0, text.Length - length) + replacement;
 			ProtocolCall.TryCall(Delegate, "textViewDidChange:", "Changed", out _, this);
 		}
 	}
