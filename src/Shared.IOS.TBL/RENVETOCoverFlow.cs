@@ -17,7 +17,7 @@ namespace Shared.IOS.TBL
 
     /// <summary>
     /// 封面流：选中项在中间，两边各相隔三分之一宽度。
-    /// 左右滑动三分之一宽度切换一项，点击两边的项选中那一项，松开时回调。
+    /// 左右滑动(在页面上也可)三分之一宽度切换一项，点击两边的空白选中那一项，松开时回调。
     /// </summary>
     public class RENVETOCoverFlow : UIView
     {
@@ -27,6 +27,18 @@ namespace Shared.IOS.TBL
         private CGPoint mTouchDownPoint;
 
         public SelectItemDelegate MSelectItemDelegate { get; set; }
+
+        public RENVETOCoverFlow()
+        {
+            // 在页面上滑动也要切换 (页面自己收点击)
+            AddGestureRecognizer(new UIPanGestureRecognizer(pan =>
+            {
+                if (pan.State == UIGestureRecognizerState.Ended)
+                {
+                    SelectByTouch(pan.LocationInView(this), pan.TranslationInView(this).X);
+                }
+            }));
+        }
 
         public void InitWithFrameArc(CGRect frame)
         {
@@ -88,16 +100,23 @@ namespace Shared.IOS.TBL
         {
             bool tracking = mTracking;
             mTracking = false;
+            if (tracking)
+            {
+                var point = (touches.AnyObject as UITouch).LocationInView(this);
+                SelectByTouch(point, point.X - mTouchDownPoint.X);
+            }
+        }
+
+        private void SelectByTouch(CGPoint point, nfloat moveX)
+        {
             double spacing = (double)ItemSpacing;
-            if (!tracking || mItemViews.Length == 0 || spacing <= 0)
+            if (mItemViews.Length == 0 || spacing <= 0)
             {
                 return;
             }
-            var point = (touches.AnyObject as UITouch).LocationInView(this);
-            double moveX = (double)(point.X - mTouchDownPoint.X);
-            double itemOffset = Math.Abs(moveX) < spacing / 2
+            double itemOffset = Math.Abs((double)moveX) < spacing / 2
                 ? (double)(point.X - Frame.Width / 2) / spacing // 点击
-                : -moveX / spacing;                              // 滑动
+                : -(double)moveX / spacing;                      // 滑动
             int steps = (int)Math.Round(itemOffset, MidpointRounding.AwayFromZero);
             int index = Math.Max(0, Math.Min(mItemViews.Length - 1, mSelectIndex + steps));
             if (index == mSelectIndex)

@@ -8,7 +8,7 @@ namespace Shared.IOS.TBL
     /// </summary>
     public class RENVETODiyImageSeekBar : RENVETOBaseSeekBar
     {
-        private int mSeekBarPadding;
+        protected int mSeekBarPadding;
         private int mProgressBarHeight;
         private int mBitmapButtonHeight;
         private UIImage mBgBitmapButton;
@@ -43,7 +43,7 @@ namespace Shared.IOS.TBL
 
         protected override nfloat FractionAt(CGPoint point)
         {
-            return HorizontalFraction(point);
+            return HorizontalFraction(point, mSeekBarPadding);
         }
     }
 
@@ -54,7 +54,7 @@ namespace Shared.IOS.TBL
     {
         protected override nfloat FractionAt(CGPoint point)
         {
-            return VerticalFraction(point);
+            return VerticalFraction(point, mSeekBarPadding);
         }
     }
 }

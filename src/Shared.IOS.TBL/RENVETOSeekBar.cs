@@ -103,19 +103,19 @@ namespace Shared.IOS.TBL
         protected abstract nfloat FractionAt(CGPoint point);
 
         /// <summary>
-        /// 水平：左边最小，右边最大。
+        /// 水平：左边最小，右边最大 (两端各留 padding)。
         /// </summary>
-        protected nfloat HorizontalFraction(CGPoint point)
+        protected nfloat HorizontalFraction(CGPoint point, int padding = 0)
         {
-            return Frame.Width <= 0 ? 0 : point.X / Frame.Width;
+            return Frame.Width <= 2 * padding ? 0 : (point.X - padding) / (Frame.Width - 2 * padding);
         }
 
         /// <summary>
-        /// 垂直：上边最大，下边最小。
+        /// 垂直：上边最大，下边最小 (两端各留 padding)。
         /// </summary>
-        protected nfloat VerticalFraction(CGPoint point)
+        protected nfloat VerticalFraction(CGPoint point, int padding = 0)
         {
-            return Frame.Height <= 0 ? 0 : 1 - point.Y / Frame.Height;
+            return Frame.Height <= 2 * padding ? 0 : 1 - (point.Y - padding) / (Frame.Height - 2 * padding);
         }
 
         public override void TouchesBegan(NSSet touches, UIEvent evt)

@@ -77,6 +77,9 @@ namespace UIKit
 		public static UIApplication Launch(string delegateClassName, NSDictionary launchOptions = null)
 		{
 			var app = SharedApplication;
+			// the phone's Documents and Music folders always exist
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyMusic, Environment.SpecialFolderOption.DoNotVerify));
 			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(delegateClassName, false) ?? a.GetTypes().FirstOrDefault(t => t.Name == delegateClassName)).FirstOrDefault(t => t != null);
 			if (type == null)
 				throw new ArgumentException("No app delegate class " + delegateClassName);

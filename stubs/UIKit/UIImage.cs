@@ -26,8 +26,9 @@ namespace UIKit
 		{
 			if (data == null)
 				return null;
-			var bitmap = SKBitmap.Decode(data.ToArray());
-			return bitmap == null ? null : new UIImage(new CGImage(bitmap));
+			// data that is no image gives no image, as on iOS
+			using (var codec = SKCodec.Create(SKData.CreateCopy(data.ToArray())))
+				return codec == null ? null : new UIImage(new CGImage(SKBitmap.Decode(codec)));
 		}
 
 		public static UIImage FromImage(CGImage image) => image == null ? null : new UIImage(image);

@@ -1,4 +1,4 @@
-// Stand-in for UIKit's UIScrollView: content offset moved by the user's drag, paging and bounce-back, and its events.
+// Stand-in for UIKit's UIScrollView: content offset moved by the user's drag and a flick's momentum, paging and bounce-back, and its events.
 using System;
 using CoreGraphics;
 using Foundation;
@@ -13,7 +13,7 @@ namespace UIKit
 
 	public class UIScrollView : UIView
 	{
-		CGPoint contentOffset;
+		CGPoint contentOffset, flick;
 
 		public UIScrollView() { ClipsToBounds = true; }
 
@@ -73,17 +73,19 @@ namespace UIKit
 
 		CGPoint Clamp(CGPoint p) => new CGPoint((nfloat)Math.Clamp((double)p.X, (double)MinX, (double)MaxX), (nfloat)Math.Clamp((double)p.Y, (double)MinY, (double)MaxY));
 
-		// Where the content comes to rest: inside its range, on a page when paging.
+		// Where the content comes to rest: carried on by the flick, inside its range, on a page when paging.
 		CGPoint RestingOffset()
 		{
+			var p = new CGPoint(contentOffset.X + flick.X, contentOffset.Y + flick.Y);
 			if (PagingEnabled && Frame.Width > 0 && Frame.Height > 0)
-				return Clamp(new CGPoint((nfloat)Math.Round((double)(contentOffset.X / Frame.Width)) * Frame.Width, (nfloat)Math.Round((double)(contentOffset.Y / Frame.Height)) * Frame.Height));
-			return Clamp(contentOffset);
+				return Clamp(new CGPoint((nfloat)Math.Round((double)(p.X / Frame.Width)) * Frame.Width, (nfloat)Math.Round((double)(p.Y / Frame.Height)) * Frame.Height));
+			return Clamp(p);
 		}
 
 		internal void BeginDragging(UITouch touch)
 		{
 			Dragging = Tracking = true;
+			Decelerating = false;
 			DraggingStarted?.Invoke(this, EventArgs.Empty);
 		}
 
@@ -92,6 +94,9 @@ namespace UIKit
 			var dx = touch.previousWindowPoint.X - touch.windowPoint.X;
 			var dy = touch.previousWindowPoint.Y - touch.windowPoint.Y;
 			var p = new CGPoint(CanScrollHorizontally ? contentOffset.X + dx : contentOffset.X, CanScrollVertically ? contentOffset.Y + dy : contentOffset.Y);
+			// a flick: the content carries on as far again as the finger's last move (none when it was held still)
+			if (touch.Phase == UITouchPhase.Moved || dx != 0 || dy != 0)
+				flick = new CGPoint(p.X - contentOffset.X, p.Y - contentOffset.Y);
 			ContentOffset = Bounces ? p : Clamp(p);
 		}
 
@@ -103,15 +108,23 @@ namespace UIKit
 			var target = RestingOffset();
 			var decelerate = target.X != contentOffset.X || target.Y != contentOffset.Y;
 			DraggingEnded?.Invoke(this, new DraggingEventArgs(decelerate));
-			if (!decelerate)
-				return;
-			// the handlers may have changed the insets (a refresh header opening)
-			target = RestingOffset();
-			Decelerating = true;
-			DecelerationStarted?.Invoke(this, EventArgs.Empty);
-			ContentOffset = target;
-			Decelerating = false;
-			DecelerationEnded?.Invoke(this, EventArgs.Empty);
+			if (decelerate)
+			{
+				Decelerating = true;
+				var offset = contentOffset;
+				DecelerationStarted?.Invoke(this, EventArgs.Empty);
+				// content its handlers moved stops the momentum; else it comes to rest (their insets may have changed: a refresh header opening)
+				if (offset.X == contentOffset.X && offset.Y == contentOffset.Y)
+					ContentOffset = RestingOffset();
+				MainLoop.Post(() =>
+				{
+					if (!Decelerating)
+						return;
+					Decelerating = false;
+					DecelerationEnded?.Invoke(this, EventArgs.Empty);
+				});
+			}
+			flick = CGPoint.Empty;
 		}
 	}
 }

@@ -31,6 +31,7 @@ namespace UIKit
 		public UIColor(nfloat red, nfloat green, nfloat blue, nfloat alpha) { CGColor = new CGColor(red, green, blue, alpha); }
 		public static UIColor FromRGBA(nfloat red, nfloat green, nfloat blue, nfloat alpha) => new UIColor(red, green, blue, alpha);
 		public static UIColor FromRGBA(byte red, byte green, byte blue, byte alpha) => new UIColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
+		public static UIColor FromRGBA(int red, int green, int blue, int alpha) => new UIColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		public static UIColor Clear => new UIColor(0, 0, 0, 0);
 		public static UIColor White => new UIColor(1, 1, 1, 1);
 		public static UIColor Black => new UIColor(0, 0, 0, 1);
@@ -435,6 +436,31 @@ namespace UIKit
 						State = UIGestureRecognizerState.Failed;
 					break;
 			}
+		}
+	}
+
+	/// <summary>Begins once the touch has moved more than 10 points, then follows the finger.</summary>
+	public class UIPanGestureRecognizer : UIGestureRecognizer
+	{
+		CGPoint start;
+		public UIPanGestureRecognizer(Action<UIPanGestureRecognizer> action) : base(r => action((UIPanGestureRecognizer)r)) { }
+		public CGPoint TranslationInView(UIView view) => new CGPoint(location.X - start.X, location.Y - start.Y);
+
+		internal override void Touch(UITouchPhase phase, CGPoint windowPoint, CGPoint startPoint)
+		{
+			location = windowPoint;
+			start = startPoint;
+			if (phase == UITouchPhase.Began)
+				State = UIGestureRecognizerState.Possible;
+			else if (Recognizing)
+				Fire(phase == UITouchPhase.Moved ? UIGestureRecognizerState.Changed : phase == UITouchPhase.Ended ? UIGestureRecognizerState.Ended : UIGestureRecognizerState.Cancelled);
+			else if (phase == UITouchPhase.Moved && State == UIGestureRecognizerState.Possible && UITapGestureRecognizer.Distance(windowPoint, startPoint) > 10)
+			{
+				Fire(UIGestureRecognizerState.Began);
+				View.Window?.RecognizerBegan(this);
+			}
+			else if (phase != UITouchPhase.Moved)
+				State = UIGestureRecognizerState.Failed;
 		}
 	}
 }

@@ -202,6 +202,24 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void EditTextViewReturnRaisesEditorEnterAndKeepsTheNewline()
+        {
+            var page = TestApp.Start();
+            var edit = new EditTextView { X = 10, Y = 300, Width = 200, Height = 100 };
+            page.AddChidren(edit);
+            var textView = (UITextView)ViewTests.LastOnPage();
+            View entered = null;
+            edit.EditorEnterAction = v => entered = v;
+
+            TestApp.Tap(50, 320);
+            textView.InsertText("a");
+            Assert.Null(entered);
+            textView.InsertText("\n");
+            Assert.Same(edit, entered);
+            Assert.Equal("a\n", edit.Text);
+        }
+
+        [Fact]
         public void ImageViewShowsPathOrBytesBeforeAndAfterAttaching()
         {
             var page = TestApp.Start();
@@ -224,6 +242,8 @@ namespace Shared.Tests
                 var bytes = File.ReadAllBytes(ViewTests.WritePng(dir, "c.png", 30, 30, SKColors.Green));
                 image.ImageBytes = bytes;
                 Assert.Equal(30, (double)ui.CurrentBackgroundImage.Size.Width);
+                image.ImageBytes = new byte[] { 1, 2, 3, 4 };   // no image: none shown
+                Assert.Null(ui.CurrentBackgroundImage);
                 TestApp.Tap(25, 25);
                 Assert.Equal(1, ups);
 

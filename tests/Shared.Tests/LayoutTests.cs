@@ -57,7 +57,9 @@ namespace Shared.Tests
             var ys = new List<float>();
             bool decelerating = false;
             list.ScrolledEventHandler = (s, e) => { ys.Add(e.Y); decelerating |= list.Decelerating; };
-            TestApp.Drag(100, 250, 100, 150);
+            TestApp.Drag(100, 250, 100, 150, release: false);
+            TestApp.Touch("move", 100, 150);   // held still before it lifts: no momentum
+            TestApp.Touch("up", 100, 150);
             Assert.Equal(100, ys.Last());
             Assert.False(decelerating);
             TestApp.Drag(100, 250, 100, 0);   // past the end of the 500-high content: springs back to 200
@@ -101,7 +103,7 @@ namespace Shared.Tests
             Assert.Same(items[1], TappedAt(60, 50, items));
             strip.ScrollEnabled = false;
             TestApp.Drag(300, 50, 100, 50);
-            Assert.Equal(100, sv.ContentOffset.X);
+            Assert.Equal(120, sv.ContentOffset.X);   // 100 dragged, 20 flicked on
         }
 
         [Fact]
@@ -151,6 +153,7 @@ namespace Shared.Tests
             Assert.Equal(375, sv.ContentOffset.X);
             TestApp.Drag(300, 100, 250, 100);   // less: back
             Assert.Equal(375, sv.ContentOffset.X);
+            TestApp.Run(0.1);
             Assert.Equal(new[] { 1 }, changes);
             Assert.Equal(1, (int)dots.CurrentPage);
             pages.PageIndex = 2;
@@ -175,22 +178,22 @@ namespace Shared.Tests
         {
             var flow = new CoverFlowLayout { Height = 200 };
             TestApp.Start().AddChidren(flow);
-            flow.RowPadding = 30;
-            flow.PagePadding = 10;
-            Add(flow, 2, width: 315);
+            flow.RowPadding = 40;
+            Add(flow, 4, width: 295);
             var sv = At<UIScrollView>(100, 100);
-            flow.PagePadding = 20;
-            Assert.Equal(new[] { 30, 365 }, sv.Subviews.Select(v => (int)v.Frame.X));
-            Assert.Equal(710, sv.ContentSize.Width);
+            flow.PagePadding = 10;
+            Assert.Equal(new[] { 40, 345, 650, 955 }, sv.Subviews.Select(v => (int)v.Frame.X));
+            Assert.Equal(1290, sv.ContentSize.Width);
             var dots = sv.Superview.Subviews.OfType<UIPageControl>().Single();
             var changes = new List<int>();
             flow.PageChange = (p, i) => changes.Add(i);
 
-            TestApp.Drag(360, 100, 10, 100);   // to the second page (and a little past the end)
+            TestApp.Drag(300, 100, 60, 100);   // a 240-point flick in the middle of the content carries on to the second page
+            Assert.True(TestApp.RunUntil(() => changes.Count > 0));
             Assert.Equal(new[] { 1 }, changes);
             Assert.Equal(1, flow.PageIndex);
             Assert.Equal(1, (int)dots.CurrentPage);
-            Assert.Equal(335, sv.ContentOffset.X);
+            Assert.Equal(305, sv.ContentOffset.X);
             flow.PageIndex = 0;
             Assert.Equal(new[] { 1, 0 }, changes);
             Assert.Equal(0, sv.ContentOffset.X);
@@ -345,6 +348,8 @@ namespace Shared.Tests
             Assert.Same(main, TappedAt(100, 300, main, menu));
             drawer.OpenLeftMenu();
             Assert.Same(menu, TappedAt(100, 300, main, menu));
+            drawer.RealView.Subviews.Last().BackgroundColor.GetRGBA(out _, out _, out _, out var dim);
+            Assert.Equal(180 / 255.0, (double)dim, 3);   // the dim behind the open menu, from ints 0-255
             drawer.CloseLeftMenu();
             Assert.Same(main, TappedAt(100, 300, main, menu));
 

@@ -109,6 +109,22 @@ namespace Shared.Tests
 				Assert.True(changed.Count > 2);
 		}
 
+		[Theory]
+		[InlineData("DiyImage", 80, 200, 220, 200)]           // inner ends: left = min, right = max
+		[InlineData("DiyImageVertical", 150, 270, 150, 130)]  // bottom = min, top = max
+		public void DiyImageBarMeasuresInsideItsPadding(string kind, int minX, int minY, int maxX, int maxY)
+		{
+			var bar = AddBar(kind);
+			bar.SeekBarPadding = 30;
+			var values = new List<int>();
+			bar.OnStopTrackingTouchEvent = new EventHandler<int>((s, p) => values.Add(p));
+
+			TestApp.Tap(minX, minY);
+			TestApp.Tap(maxX, maxY);
+			TestApp.Tap(150, 200);
+			Assert.Equal(new[] { 10, 110, 60 }, values);
+		}
+
 		[Fact]
 		public void ThrottledBarReportsEveryChangeWithoutDelayTime()
 		{
@@ -217,6 +233,32 @@ namespace Shared.Tests
 			flow.PageIndex = 5;                 // beyond the items: ignored
 			TestApp.Tap(250, 200);
 			Assert.Equal(new[] { 1, 2, 3, 2, 1 }, selected);
+		}
+
+		[Fact]
+		public void CoverFlowPagesTakeTheirSizeTapsAndSwipes()
+		{
+			var page = TestApp.Start();
+			var flow = new UICoverFlowView { X = 0, Y = 100, Width = 300, Height = 200 };
+			page.AddChidren(flow);
+			int tapped = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				int index = i;
+				var item = new ImageView { Width = 80, Height = 80 };
+				item.MouseUpEventHandler = (s, e) => tapped = index;
+				flow.AddChidren(item);
+			}
+			var selected = new List<int>();
+			flow.OnSelectChangeEvent = i => selected.Add(i);
+
+			TestApp.Tap(150, 200);               // the middle page, 80x80 about the centre
+			Assert.Equal(0, tapped);
+			TestApp.Drag(170, 200, 60, 200);     // a swipe that starts on the page: the next one
+			Assert.Equal(new[] { 1 }, selected);
+			Assert.Equal(1, flow.PageIndex);
+			TestApp.Tap(150, 200);
+			Assert.Equal(1, tapped);
 		}
 
 		[Fact]

@@ -71,6 +71,30 @@ namespace Shared.Tests
         }
 
         [Fact]
+        public void HostMakesThePhonesFoldersInAnEmptyHome()
+        {
+            var home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "svc-home-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+                start.ArgumentList.Add(typeof(TestApp).Assembly.Location);
+                start.ArgumentList.Add("svc_home.bin");
+                start.Environment["HOME"] = home;
+                using var app = System.Diagnostics.Process.Start(start);
+                var lines = app.StandardOutput.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+                app.WaitForExit();
+                Assert.Equal(Path.Combine(home, "Documents") + "/", lines[^2]);
+                Assert.True(File.Exists(Path.Combine(home, "Documents", "svc_home.bin")));
+                Assert.Equal(Path.Combine(home, "Music"), lines[^1]);
+                Assert.True(Directory.Exists(lines[^1]));
+            }
+            finally
+            {
+                Directory.Delete(home, true);
+            }
+        }
+
+        [Fact]
         public void FileUtilsWritesReadsAndDeletesUnderRootPath()
         {
             TestApp.Start();

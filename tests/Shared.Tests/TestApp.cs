@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using CoreGraphics;
 using Foundation;
@@ -72,6 +73,18 @@ namespace Shared.Tests
             while (!condition() && DateTime.UtcNow < end)
                 Run(0.02);
             return condition();
+        }
+    }
+
+    /// <summary>A fresh app process (its HOME set by the test): launches as the host does, writes a file with FileUtils, prints RootPath.</summary>
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            UIApplication.Launch(typeof(TestAppDelegate).FullName);
+            Shared.IO.FileUtils.WriteFileByBytes(args[0], new byte[] { 1 });
+            Console.WriteLine(Application.RootPath);
+            Console.WriteLine(NSSearchPath.GetDirectories(NSSearchPathDirectory.MusicDirectory, NSSearchPathDomain.User)[0]);
         }
     }
 }

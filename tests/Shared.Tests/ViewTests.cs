@@ -244,5 +244,26 @@ namespace Shared.Tests
             TestApp.Run(1);
             Assert.Equal((1, 1), (longs, ups));
         }
+
+        [Fact]
+        public void PressSoonAfterATapTimesItsOwnLongPress()
+        {
+            var page = TestApp.Start();
+            var view = new FrameLayout { Width = 100, Height = 100 };
+            page.AddChidren(view);
+            var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            view.MouseLongEventHandler = (s, e) => log.Enqueue("long " + e.X);
+            view.MouseUpEventHandler = (s, e) => log.Enqueue("up " + e.X);
+
+            TestApp.Tap(20, 20);
+            TestApp.Run(0.5);
+            TestApp.Touch("down", 60, 60);
+            TestApp.Run(0.5);   // held 0.5 s, lifted 1 s after the tap: still a tap
+            TestApp.Touch("up", 60, 60);
+            TestApp.Touch("down", 40, 40);
+            Assert.True(TestApp.RunUntil(() => log.Count == 3, 3));
+            TestApp.Touch("up", 40, 40);
+            Assert.Equal(new[] { "up 20", "up 60", "long 40" }, log);
+        }
     }
 }

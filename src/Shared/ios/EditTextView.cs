@@ -203,6 +203,16 @@ namespace Shared
                 }
             }
 
+            [Export("textView:shouldChangeTextInRange:replacementText:")]
+            public bool ShouldChangeText(UITextView textView, NSRange range, string text)
+            {
+                if (text == "\n")
+                {
+                    EditorEnterAction?.Invoke();
+                }
+                return true;
+            }
+
             [Export("textViewDidBeginEditing:")]
             public void EditingStarted(UITextView textView)
             {

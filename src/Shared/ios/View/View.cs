@@ -327,14 +327,11 @@ namespace Shared
 					{
 						try
 						{
-							if (thread != null && thread.IsAlive == true)
-							{
-								thread.Abort();
-							}
 							thread = new Thread(new ThreadStart(() =>
 							{
 								System.Threading.Thread.Sleep(800);
-								if (!isUp)
+								//只有最后一次按下的计时有效
+								if (!isUp && thread == System.Threading.Thread.CurrentThread)
 								{
 									longClicked = true;
 									Application.RunOnMainThread(() =>

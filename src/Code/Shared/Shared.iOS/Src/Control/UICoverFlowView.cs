@@ -149,6 +149,7 @@ namespace Shared
         {
             view.Parent = Parents; //这里主要还是为了UpdateView.
             view.Refresh();
+            view.RealView.Frame = new CGRect(0, 0, Math.Max(0, view.Width), Math.Max(0, view.Height)); //页面自己的大小(未设置的为0)，居中由底层来做。
             viewList.Add(view);
             UpdateViewsList();
         }
@@ -206,6 +207,7 @@ namespace Shared
 
             public override void OnSelectItem(nint mSelectIndex)
             {
+                _UICoverFlowView.pageIndex = (int) mSelectIndex;
                 _UICoverFlowView.OnSelectChangeEvent?.Invoke((int) mSelectIndex);
             }
         }
