@@ -203,6 +203,9 @@ namespace Shared
                         ResetView();
                     }
                     break;
+                case EventActions.Cancel:
+                    ResetView();
+                    break;
             }
         }
 

@@ -104,6 +104,9 @@ namespace Shared.Tests
             strip.ScrollEnabled = false;
             TestApp.Drag(300, 50, 100, 50);
             Assert.Equal(120, sv.ContentOffset.X);   // 100 dragged, 20 flicked on
+            strip.RemoveAt(0);   // the next one moves up to the start
+            Assert.Equal(new[] { 0, 200 }, new[] { items[1].X, items[2].X });
+            Assert.Equal(400, sv.ContentSize.Width);
         }
 
         [Fact]
@@ -141,7 +144,7 @@ namespace Shared.Tests
         {
             var pages = new PageLayout { Height = 200 };
             TestApp.Start().AddChidren(pages);
-            Add(pages, 3);
+            var views = Add(pages, 3);
             var sv = At<UIScrollView>(100, 100);
             var dots = sv.Superview.Subviews.OfType<UIPageControl>().Single();
             Assert.Equal(1125, sv.ContentSize.Width);
@@ -171,6 +174,9 @@ namespace Shared.Tests
             Assert.Equal(375, sv.ContentOffset.X);
             Assert.Equal(750, sv.ContentSize.Width);
             Assert.Equal(2, (int)dots.Pages);
+            pages.RemoveAt(0);   // the second page becomes the first
+            Assert.Equal(0, (int)views[1].RealView.Frame.X);
+            Assert.Equal(375, sv.ContentSize.Width);
         }
 
         [Fact]

@@ -179,7 +179,7 @@ namespace Shared
         }
         private void GetMovePageIndex()
         {
-            if (mTouchSlop < Math.Abs(moveX))
+            if (mTouchSlop < Math.Abs(moveX) && (moveX < 0 ? PageIndex > 0 : PageIndex < ChildrenCount - 1))
             {
                 if (moveX < 0)
                 {

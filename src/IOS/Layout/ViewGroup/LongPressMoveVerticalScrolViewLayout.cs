@@ -182,7 +182,7 @@ namespace Shared
                         ReplaceChanged?.Invoke(selectedView, replaceView);
                     });
             }
-            else if (sender.State == UIGestureRecognizerState.Ended)
+            else if (sender.State == UIGestureRecognizerState.Ended || sender.State == UIGestureRecognizerState.Cancelled)
             {
                 if (selectedUIView == null) return;
                 UIView.Animate(1, () =>

@@ -157,7 +157,7 @@ namespace Shared
                     }) ;
                 }
             }
-            else if (sender.State == UIGestureRecognizerState.Ended)
+            else if (sender.State == UIGestureRecognizerState.Ended || sender.State == UIGestureRecognizerState.Cancelled)
             {
                 if (selectedUIView == null) return;
                 View selectedView = null;
@@ -169,7 +169,7 @@ namespace Shared
                         break;
                     }
                 }
-                if (selectedUIView.Frame.Contains(originPoint))
+                if (selectedUIView.Frame.Contains(originPoint) || sender.State == UIGestureRecognizerState.Cancelled)
                 {
                     UIView.Animate(1, () =>
                     {

@@ -24,9 +24,13 @@ namespace Shared
 
 		public virtual void ReLocation(){//关于scrollview布局
 			if (viewList.Count==0) {
+				(realViewGroup as MyHorizontalScrolViewLayout).ContentSize = new CGSize(Width+1, 0);
 				return;
 			}
 
+			var firstRect = viewList [0].RealView.Frame;
+			firstRect.X = 0;
+			viewList [0].RealView.Frame = firstRect;
 			for (var i = 1; i < viewList.Count; i++) {
 
 				var rect = viewList [i].RealView.Frame;

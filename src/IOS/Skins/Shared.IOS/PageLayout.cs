@@ -88,6 +88,9 @@ namespace Shared
 				return;
 			}
 
+			var firstRect = iosScrollView.Subviews[0].Frame;
+			firstRect.X = 0;
+			iosScrollView.Subviews[0].Frame = firstRect;
 			for (var i = 1; i < iosScrollView.Subviews.Length; i++) {
 				var rect = iosScrollView.Subviews[i].Frame;
 				rect.X = iosScrollView.Subviews [i-1].Frame.Right;

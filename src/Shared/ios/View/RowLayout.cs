@@ -288,6 +288,9 @@ namespace Shared
 			var viewGroupFrame = this.realViewGroup.Frame;
 			viewGroupFrame.X += newViewWidth;
 			this.realViewGroup.Frame = viewGroupFrame;
+			var lineFrame = lineUIView.Frame;
+			lineFrame.X = viewGroupFrame.X;
+			lineUIView.Frame = lineFrame;
 			foreach (var item in this.rigthView)
 			{
 				item.X += newViewWidth;
