@@ -182,5 +182,10 @@ namespace UIKit
 			PopoverVisible = true;
 			UIApplication.SharedApplication.KeyWindow?.RootViewController?.PresentViewController(ContentViewController, animated, null);
 		}
+		public void Dismiss(bool animated)
+		{
+			PopoverVisible = false;
+			ContentViewController.DismissViewController(animated, null);
+		}
 	}
 }

@@ -89,6 +89,8 @@ namespace Shared.Tests
             Assert.Equal("yes", activated);
             Assert.Equal("deadbeef01", token);
             Assert.Equal("deadbeef01", NSUserDefaults.StandardUserDefaults.StringForKey("PushDeviceToken"));
+            appDelegate.RegisteredForRemoteNotifications(app, NSData.FromArray(Enumerable.Range(0, 32).Select(i => (byte)i).ToArray()));
+            Assert.Equal(string.Concat(Enumerable.Range(0, 32).Select(i => i.ToString("x2"))), token);
             Assert.Equal(22.5, lat);
         }
 

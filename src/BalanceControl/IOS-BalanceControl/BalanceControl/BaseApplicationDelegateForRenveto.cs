@@ -124,7 +124,7 @@ namespace Shared
 
 		public override void RegisteredForRemoteNotifications (UIApplication application, NSData deviceToken)
 		{
-			var tokenStr = deviceToken.Description;
+			var tokenStr = BitConverter.ToString (deviceToken.ToArray ()).Replace ("-", "").ToLowerInvariant ();
 			if (!string.IsNullOrWhiteSpace (tokenStr)) {
 
 				tokenStr = tokenStr.Trim ('<').Trim ('>').Replace (" ", "");

@@ -67,6 +67,9 @@ namespace Shared
 			for (int i = 0; i < currentStringList.Count; i++) {
 				var l = currentStringList [i];
 				if (isFindLanguage == true) {
+					if (l.StartsWith ("[") && l.EndsWith ("]")) {
+						break;
+					}
 					if (l.Contains ("=") && l.StartsWith (id + "=")) {
 						return l.Substring (("" + id).Length + 1);
 					}

@@ -46,7 +46,10 @@ namespace Shared
                 }
                 var type = model.Replace("iPhone", "").Split(',')[0];
                 double number = 1;
-                double.TryParse(type, out number);
+                if (!double.TryParse(type, out number))
+                {
+                    number = 1;
+                }
                 return number;
 
             }

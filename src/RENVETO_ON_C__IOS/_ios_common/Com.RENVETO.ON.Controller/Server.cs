@@ -33,6 +33,7 @@ namespace com.renveto.on
                 catch (Exception ex)
                 {
                     Shared.RENVETOUtils.WriteLine("音乐服务启动失败!" + ex.Message);
+                    Stop();
                 }
 
             });

@@ -11,6 +11,7 @@ namespace Shared
         static string _fileName;
         private static Action<string> _callback;
         static readonly UIImagePickerController _picker;
+        static UIPopoverController _popoverController;
 
 
         private class MyCameraDelegate : UIImagePickerControllerDelegate
@@ -18,6 +19,8 @@ namespace Shared
             public override void FinishedPickingMedia(UIImagePickerController picker, NSDictionary info)
             {
                 picker.DismissModalViewController(true);
+                _popoverController?.Dismiss(true);
+                _popoverController = null;
                 UIImage image = info.ValueForKey(new NSString("UIImagePickerControllerOriginalImage")) as UIImage;
                 image = rotateImage(image);
 
@@ -53,6 +56,7 @@ namespace Shared
                 if (!data.Save(path, false, out error))
                 {
                     RENVETOUtils.WriteLine("保存图片失");
+                    path = null;
                 }
                 image2.Dispose();
                 _callback?.Invoke(path);
@@ -62,6 +66,8 @@ namespace Shared
             public override void Canceled(UIImagePickerController picker)
             {
                 picker.DismissModalViewController(true);
+                _popoverController?.Dismiss(true);
+                _popoverController = null;
                 _callback?.Invoke(null);
                 _callback = null;
             }
@@ -174,7 +180,11 @@ namespace Shared
             if (UIDevice.CurrentDevice.UserInterfaceIdiom == UIUserInterfaceIdiom.Pad)
             {
                 if (!UIImagePickerController.IsCameraDeviceAvailable(UIImagePickerControllerCameraDevice.Front))
+                {
+                    _callback?.Invoke(null);
+                    _callback = null;
                     return;
+                }
                 _picker.ModalTransitionStyle = UIModalTransitionStyle.CrossDissolve;
                 currentVC.PresentModalViewController(_picker, true);
             }
@@ -225,11 +235,11 @@ namespace Shared
                 NSOperationQueue.MainQueue.AddOperation(() =>
                 {
                     _picker.ModalTransitionStyle = UIModalTransitionStyle.CoverVertical;
-                    var popoverController = new UIPopoverController(_picker)
+                    _popoverController = new UIPopoverController(_picker)
                     {
                         PopoverContentSize = Application.RootFrameLayout.Frame.Size
                     };
-                    popoverController.PresentFromRect(new CGRect(95, 235, 300, 300), Application.RootFrameLayout, UIPopoverArrowDirection.Down | UIPopoverArrowDirection.Left, true);
+                    _popoverController.PresentFromRect(new CGRect(95, 235, 300, 300), Application.RootFrameLayout, UIPopoverArrowDirection.Down | UIPopoverArrowDirection.Left, true);
                 });
             }
             else

@@ -36,7 +36,7 @@ namespace Shared
 					Thread.Sleep (100);
 					try
 					{
-						var webClient = new WebClient ();
+						using var webClient = new WebClient ();
 						webClient.Headers.Add ("Accept-Encoding", "gzip, deflate");
 						webClient.Headers.Add ("Authorization", "Basic " + Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes (UserName + ":" + Password)));
 						var data = webClient.DownloadData (URL);

@@ -9,7 +9,8 @@ namespace Shared
         {
             get
             {
-                SystemConfiguration.CaptiveNetwork.TryGetSupportedInterfaces(out string[] interfaces);
+                if (!SystemConfiguration.CaptiveNetwork.TryGetSupportedInterfaces(out string[] interfaces) || interfaces == null)
+                    return null;
                 foreach (var item in interfaces)
                 {
                     SystemConfiguration.CaptiveNetwork.TryCopyCurrentNetworkInfo(item, out Foundation.NSDictionary networkInfo);
