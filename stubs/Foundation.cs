@@ -12,6 +12,7 @@ namespace Foundation
 	public class NSObject : IDisposable
 	{
 		public void InvokeOnMainThread(Action action) => UIKit.MainLoop.Invoke(action);
+		public void BeginInvokeOnMainThread(Action action) => UIKit.MainLoop.Post(action);
 
 		public static NSObject FromObject(object obj)
 		{

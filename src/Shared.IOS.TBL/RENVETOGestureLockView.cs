@@ -49,6 +49,7 @@ namespace Shared.IOS.TBL
             mTracking = true;
             mSelectedDots.Clear();
             ShowErrorStatus = false;
+            SetNeedsDisplay();
             SelectDot(touches);
         }
 

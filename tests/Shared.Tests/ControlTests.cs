@@ -61,6 +61,7 @@ namespace Shared.Tests
                 Assert.Equal(11, (double)ui.CurrentBackgroundImage.Size.Width);
                 button.IsSelected = false;
                 Assert.Equal(13, (double)ui.CurrentBackgroundImage.Size.Width);
+                Assert.Equal(Argb(0xFF0000CC), ui.CurrentTitleColor);
             }
             finally
             {
@@ -199,6 +200,10 @@ namespace Shared.Tests
             Assert.False(placeholder.Hidden);
             edit.HideSoftInput();
             Assert.Equal("focus True text a|b text a| key Del text a key Del text  key Del focus False ", log);
+            edit.Text = "set";
+            Assert.True(placeholder.Hidden);
+            edit.Text = "";
+            Assert.False(placeholder.Hidden);
         }
 
         [Fact]

@@ -232,7 +232,9 @@ namespace Shared.Tests
 			flow.PageIndex = 0;
 			flow.PageIndex = 5;                 // beyond the items: ignored
 			TestApp.Tap(250, 200);
-			Assert.Equal(new[] { 1, 2, 3, 2, 1 }, selected);
+			flow.Remove(flow.GetChildren(3));
+			TestApp.Drag(250, 200, 50, 200);    // held at the last one left
+			Assert.Equal(new[] { 1, 2, 3, 2, 1, 2 }, selected);
 		}
 
 		[Fact]

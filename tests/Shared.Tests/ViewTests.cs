@@ -99,7 +99,8 @@ namespace Shared.Tests
             var ui = LastOnPage();
 
             Assert.Equal(UIColor.FromRGBA(0xFF, 0x40, 0x20, 0x80), ui.BackgroundColor);
-            Assert.Equal(0, (double)ui.Layer.BorderWidth);
+            Assert.Equal(2, (double)ui.Layer.BorderWidth);
+            Assert.Equal(new nfloat[] { 0, 1, 0, 1 }, ui.Layer.BorderColor.Components);
 
             view.Radius = 12;
             Assert.Equal(12, (double)ui.Layer.CornerRadius);

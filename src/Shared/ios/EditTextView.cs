@@ -276,6 +276,7 @@ namespace Shared
             set
             {
                 this.iosUITextView.Text = value;
+                this.iosUITextView.placeholderUILabel.Hidden = !string.IsNullOrEmpty(value);
                 TextChangeEventHandler?.Invoke(this, value);
             }
         }

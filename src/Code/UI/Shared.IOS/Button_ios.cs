@@ -183,7 +183,7 @@ namespace Shared
 
         public int GetTextWidth()
         {
-            int width = (int)Text.StringSize(this.iosButton.TitleLabel.Font).Width;
+            int width = (int)(Text ?? "").StringSize(this.iosButton.TitleLabel.Font).Width;
             return width;
         }
 
@@ -279,6 +279,7 @@ namespace Shared
                             byte r = (byte)((SelectedBackgroundColor) % 256);
                             byte a = (byte)((SelectedBackgroundColor / 256 / 256 / 256) % 256);
                             iosButton.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                            iosButton.SetBackgroundImage(null, UIControlState.Normal);
                         }
                         else
                         {
@@ -292,7 +293,6 @@ namespace Shared
                         if (imageBytes != null)
                         {
                             iosButton.SetBackgroundImage(UIImage.LoadFromData(NSData.FromArray(imageBytes)), UIControlState.Normal);
-                            return;
                         }
                         else
                         {
@@ -303,6 +303,7 @@ namespace Shared
                                 byte r = (byte)((BackgroundColor) % 256);
                                 byte a = (byte)((BackgroundColor / 256 / 256 / 256) % 256);
                                 iosButton.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                                iosButton.SetBackgroundImage(null, UIControlState.Normal);
                             }
                             else
                             {

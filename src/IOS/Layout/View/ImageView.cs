@@ -60,6 +60,7 @@ namespace Shared
             set
             {
                 imageBytes = value;
+                if (imageBytes == null) imagePath = null; //清空图片数据后，重新加载路径的图片
                 ImagePath = tempImagePath;
             }
         }

@@ -35,6 +35,7 @@ namespace Shared
 		{
 			Text = s;
 			iosLoading.Start ();
+			CurStatus = true;
 		}
 
 		public void Hide(){

@@ -103,6 +103,8 @@ namespace Shared
 				bitmapContext.SetBlendMode(CGBlendMode.Copy);
 				bitmapContext.TranslateCTM(-x, y - Image.Size.Height);
 				bitmapContext.DrawImage(new CGRect(0,0,Image.Size.Width,Image.Size.Height), cgImage);
+				bitmapContext.Dispose ();
+				colorSpace.Dispose ();
 				
 				float red = rawData[0] / 255.0f;
 				float green = rawData[1] / 255.0f;

@@ -15,15 +15,22 @@ namespace Shared
 	{
 		~View()
 		{
-			if (this is ViewGroup viewGroup && viewGroup.realViewGroup != this.RealView)
+			//原生控件只能在主线程上释放，还在父控件里（仍在使用）的不释放
+			NSRunLoop.Main.BeginInvokeOnMainThread(() =>
 			{
-				foreach (var item in viewGroup.viewList)
+				if (this is ViewGroup viewGroup && viewGroup.realViewGroup != this.RealView)
 				{
-					item.RealView.Dispose();
+					foreach (var item in viewGroup.viewList)
+					{
+						if (item.RealView?.Superview == null)
+							item.RealView?.Dispose();
+					}
+					if (viewGroup.realViewGroup?.Superview == null)
+						viewGroup.realViewGroup?.Dispose();
 				}
-				viewGroup.realViewGroup?.Dispose();
-			}
-			this.RealView?.Dispose();
+				if (this.RealView?.Superview == null)
+					this.RealView?.Dispose();
+			});
 		}
 		/// <summary>
 		///判断该控件是否可以显示
@@ -331,11 +338,17 @@ namespace Shared
 							{
 								System.Threading.Thread.Sleep(800);
 								//只有最后一次按下的计时有效
-								if (!isUp && thread == System.Threading.Thread.CurrentThread)
+								var timer = System.Threading.Thread.CurrentThread;
+								if (!isUp && thread == timer)
 								{
-									longClicked = true;
 									Application.RunOnMainThread(() =>
 									{
+										//抬起也在主线程上处理，在这里再查一次，抬起和长按只触发一个
+										if (isUp || thread != timer)
+										{
+											return;
+										}
+										longClicked = true;
 										MouseLongEventHandler.Invoke(this, new MouseEventArgs
 										{
 											X = (int)point.X,
@@ -702,12 +715,11 @@ namespace Shared
 		void refreshCorner()
 		{
 			BackgroundColor = backgroundColor;
-			if (Radius == 0)
+			if (Radius != 0)
 			{
-				return;
+				uiView.Layer.MasksToBounds = true;
+				uiView.Layer.CornerRadius = (nfloat)Radius;
 			}
-			uiView.Layer.MasksToBounds = true;
-			uiView.Layer.CornerRadius = (nfloat)Radius;
 			uiView.Layer.BorderWidth = (nfloat)BorderWidth;
 			byte alpha = (byte)((borderColor >> 24) & 0Xff);
 			byte red = (byte)((borderColor >> 16) & 0Xff);

@@ -101,7 +101,7 @@ namespace ObjCRuntime {
 
 			[Preserve (Conditional = true)]
 			[BindingImpl (BindingImplOptions.GeneratedCode | BindingImplOptions.Optimizable)]
-			void Invoke ()
+			internal void Invoke ()
 			{
 				invoker (blockPtr);
 			}
@@ -114,7 +114,7 @@ namespace ObjCRuntime {
 				var descriptor = (BlockLiteral *) block;
 				var del = (global::System.Action<global::System.Action>) descriptor->Target;
 				if (del != null)
-					del ((global::System.Action) Marshal.GetDelegateForFunctionPointer (obj, typeof (global::System.Action)));
+					del (obj == IntPtr.Zero ? null : new NIDAction ((BlockLiteral *) obj).Invoke);
 			}
 			internal readonly static DActionArity1V0 Handler = Invoke;
 		}

@@ -59,10 +59,15 @@ namespace Shared
 						}
 					}catch{
 					}finally{
-						IsStartLoading=false;
+						var current=Thread.CurrentThread;
 
 						Application.RunOnMainThread(() => {
 
+							//已有新的加载时，被打断的旧线程不去收尾
+							if(mLoadingThead!=current){
+								return;
+							}
+							IsStartLoading=false;
 							Progress=0;
 							mProgressLoadingView.BackgroundColor =UIColor.Clear;
 							SetIsNeedRemove();

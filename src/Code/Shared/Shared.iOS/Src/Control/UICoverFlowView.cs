@@ -117,7 +117,7 @@ namespace Shared
             set
 
             {
-                if (value < 0 || viewList.Count < value)
+                if (value < 0 || viewList.Count <= value)
                 {
                     return;
                 }
@@ -137,7 +137,8 @@ namespace Shared
                 return;
             }
 
-            viewList.Remove(view);//主动去移除了这个View。但是底层没有。
+            viewList.Remove(view);//主动去移除了这个View，底层也要更新。
+            UpdateViewsList();
         }
 
 
