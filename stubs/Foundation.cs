@@ -28,8 +28,6 @@ namespace Foundation
 
 		public virtual NSObject ValueForKey(NSString key) => null;
 
-		public virtual string Description => ToString();
-
 		public void Dispose()
 		{
 			Dispose(true);
@@ -150,16 +148,6 @@ namespace Foundation
 			}
 		}
 		public byte[] ToArray() => (byte[])bytes.Clone();
-		/// <summary>As Objective-C prints data since iOS 13 (the stand-in's SystemVersion): a summary, the hex in groups of
-		/// four bytes, only the first 12 and last 8 bytes when longer than 24.</summary>
-		public override string Description
-		{
-			get
-			{
-				string Hex(int from, int to) => string.Join(" ", Enumerable.Range(0, (to - from + 3) / 4).Select(i => Convert.ToHexString(bytes, from + i * 4, Math.Min(4, to - from - i * 4)).ToLowerInvariant()));
-				return "{length = " + bytes.Length + ", bytes = 0x" + (bytes.Length <= 24 ? Hex(0, bytes.Length) : Hex(0, 12) + " ... " + Hex(bytes.Length - 8, bytes.Length) + " ") + "}";
-			}
-		}
 		public bool Save(string file, bool auxiliaryFile, out NSError error)
 		{
 			error = null;

@@ -9,7 +9,8 @@ namespace Shared
         {
             get
             {
-                if (!SystemConfiguration.CaptiveNetwork.TryGetSupportedInterfaces(out string[] interfaces) || interfaces == null)
+                SystemConfiguration.CaptiveNetwork.TryGetSupportedInterfaces(out string[] interfaces);
+                if (interfaces == null)
                     return null;
                 foreach (var item in interfaces)
                 {
