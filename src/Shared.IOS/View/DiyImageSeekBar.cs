@@ -115,11 +115,11 @@ namespace Shared
 		{
 			set
 			{
-				var fourth = (byte)((value / (256 * 256)) % 256);
-				var third = (byte)((value / 256) % 256);
-				var second = (byte)(value % 256);
-				var first = (byte)((value / (256 * 256 * 256)) % 256);
-				mRENVETODiyImageSeekBar.MProgressBarColor = UIColor.FromRGBA(fourth, third, second, first);
+				var r = (byte)((value / (256 * 256)) % 256);
+				var g = (byte)((value / 256) % 256);
+				var b = (byte)(value % 256);
+				var a = (byte)((value / (256 * 256 * 256)) % 256);
+				mRENVETODiyImageSeekBar.MProgressBarColor = UIColor.FromRGBA(r, g, b, a);
 				mRENVETODiyImageSeekBar.SetNeedsDisplay();
 			}
 		}
@@ -128,11 +128,11 @@ namespace Shared
 		{
 			set
 			{
-				var fourth = (byte)((value / (256 * 256)) % 256);
-				var third = (byte)((value / 256) % 256);
-				var second = (byte)(value % 256);
-				var first = (byte)((value / (256 * 256 * 256)) % 256);
-				mRENVETODiyImageSeekBar.MArcBackBarColor = UIColor.FromRGBA(fourth, third, second, first);
+				var r = (byte)((value / (256 * 256)) % 256);
+				var g = (byte)((value / 256) % 256);
+				var b = (byte)(value % 256);
+				var a = (byte)((value / (256 * 256 * 256)) % 256);
+				mRENVETODiyImageSeekBar.MArcBackBarColor = UIColor.FromRGBA(r, g, b, a);
 				mRENVETODiyImageSeekBar.SetNeedsDisplay();
 			}
 		}
@@ -186,11 +186,11 @@ namespace Shared
 		{
 			set
 			{
-				var fourth = (byte)((value / (256 * 256)) % 256);
-				var third = (byte)((value / 256) % 256);
-				var second = (byte)(value % 256);
-				var first = (byte)((value / (256 * 256 * 256)) % 256);
-				mRENVETODiyImageSeekBar.MProgressTextColor = UIColor.FromRGBA(fourth, third, second, first);
+				var r = (byte)((value / (256 * 256)) % 256);
+				var g = (byte)((value / 256) % 256);
+				var b = (byte)(value % 256);
+				var a = (byte)((value / (256 * 256 * 256)) % 256);
+				mRENVETODiyImageSeekBar.MProgressTextColor = UIColor.FromRGBA(r, g, b, a);
 			}
 		}
 
