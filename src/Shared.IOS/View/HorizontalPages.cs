@@ -112,12 +112,12 @@ namespace Shared
                 RefreshPageView();
                 if (mTouchSlop < Math.Abs(moveX))
                 {
-                    bool isNoMoreRight = moveX > 0 && PageIndex < ChildrenCount - 1;
-                    bool isNoMoreLeft = moveX < 0 && PageIndex > 0;
+                    bool hasMoreRight = moveX > 0 && PageIndex < ChildrenCount - 1;
+                    bool hasMoreLeft = moveX < 0 && PageIndex > 0;
                     // 触发滚动
                     if (!isStart)
 					{
-                        if (isNoMoreRight || isNoMoreLeft)    
+                        if (hasMoreRight || hasMoreLeft)    
                         {
                             isStart = true;
                             StartScrollAction?.Invoke();
@@ -290,20 +290,20 @@ namespace Shared
 					{
 						if (tempContainerView.GetChildren(i) is ViewGroup)
 						{
-							ViewGroup tempContainerView2 = (ViewGroup)tempContainerView.GetChildren(i);
+							ViewGroup childContainerView = (ViewGroup)tempContainerView.GetChildren(i);
 
-							for (int j = 0; j < tempContainerView2.ChildrenCount; j++)
+							for (int j = 0; j < childContainerView.ChildrenCount; j++)
 							{
-								if (tempContainerView2.GetChildren(j) is ImageView && tempContainerView2.GetChildren(j).Tag.ToString() == "R")
+								if (childContainerView.GetChildren(j) is ImageView && childContainerView.GetChildren(j).Tag.ToString() == "R")
 								{
-									tempContainerView2.GetChildren(j).Height = (int)height;
+									childContainerView.GetChildren(j).Height = (int)height;
 									break;
 								}
 							}
 
-							if (tempContainerView2.Tag.ToString() == "R")
+							if (childContainerView.Tag.ToString() == "R")
 							{
-								tempContainerView2.Height = (int)height;
+								childContainerView.Height = (int)height;
 								break;
 							}
 						}
