@@ -41,24 +41,24 @@ namespace Shared
                     h = width / ts;
                     y = (height - h) / 2;
                 }
-                var image2 = UIImage.FromImage(image.CGImage.WithImageInRect(new CGRect(x, y, w, h)));
+                var croppedImage = UIImage.FromImage(image.CGImage.WithImageInRect(new CGRect(x, y, w, h)));
                 string path = Path.Combine(Application.RootPath, _fileName);
                 NSError error = null;
                 float compress = 0.1f;
-                var data = image2.AsJPEG((nfloat)(compress));
+                var data = croppedImage.AsJPEG((nfloat)(compress));
                 while (compress < 1)
                 {
                     if (204800 < data.Length)
                         break;
                     compress += 0.1f;
-                    data = image2.AsJPEG((nfloat)(compress));
+                    data = croppedImage.AsJPEG((nfloat)(compress));
                 }
                 if (!data.Save(path, false, out error))
                 {
                     RENVETOUtils.WriteLine("保存图片失");
                     path = null;
                 }
-                image2.Dispose();
+                croppedImage.Dispose();
                 _callback?.Invoke(path);
                 _callback = null;
             }
