@@ -45,13 +45,13 @@ namespace Shared
                 string path = Path.Combine(Application.RootPath, _fileName);
                 NSError error = null;
                 float compress = 0.1f;
-                var data = croppedImage.AsJPEG((nfloat)(compress));
+                var data = croppedImage.AsJPEG(compress);
                 while (compress < 1)
                 {
                     if (204800 < data.Length)
                         break;
                     compress += 0.1f;
-                    data = croppedImage.AsJPEG((nfloat)(compress));
+                    data = croppedImage.AsJPEG(compress);
                 }
                 if (!data.Save(path, false, out error))
                 {
