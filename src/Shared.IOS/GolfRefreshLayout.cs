@@ -119,8 +119,8 @@ namespace Shared
                 {
                     _view?.ScrolledEventHandler?.Invoke(this, new MouseEventArgs
                     {
-                        X = (float)(float)(sender as MyRefreshScrolViewLayout).ContentOffset.X,
-                        Y = (float)(float)(sender as MyRefreshScrolViewLayout).ContentOffset.Y,
+                        X = (float)(sender as MyRefreshScrolViewLayout).ContentOffset.X,
+                        Y = (float)(sender as MyRefreshScrolViewLayout).ContentOffset.Y,
                     });
                 };
             }
