@@ -24,7 +24,7 @@ namespace Shared
 
 		void RefreshFrame()
 		{
-			mRENVETODiyImageSeekBar.InitWithFrameSeekBar(new CoreGraphics.CGRect((float)X, (float)Y, (float)Width, (float)Height));
+			mRENVETODiyImageSeekBar.InitWithFrameSeekBar(new CoreGraphics.CGRect(X, Y, Width, Height));
 		}
 
 		public override int Width

@@ -28,7 +28,7 @@ namespace Shared
 
         void RefreshFrame()
         {
-            (uiView as GradientButton).InitWithFrameArc(new CoreGraphics.CGRect((float)X, (float)Y, (float)Width, (float)Height));
+            (uiView as GradientButton).InitWithFrameArc(new CoreGraphics.CGRect(X, Y, Width, Height));
         }
 
         public override int Width
