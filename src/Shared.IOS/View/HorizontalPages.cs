@@ -271,7 +271,7 @@ namespace Shared
 
                 CGRect tempFrame = view.Frame;
                 tempFrame.Height = Height - (nfloat)(currentPaddingY * 2);
-                tempFrame.Y = (nfloat)currentPaddingY;
+                tempFrame.Y = currentPaddingY;
                 view.Frame = tempFrame;
             }
 #endif
@@ -354,7 +354,7 @@ namespace Shared
 
                 CGRect tempFrame = view.Frame;
                 tempFrame.Height = Height - (nfloat)(currentPaddingY * 2);
-                tempFrame.Y = (nfloat)currentPaddingY;
+                tempFrame.Y = currentPaddingY;
                 view.Frame = tempFrame;
 
                 // 遍历子控件改变R高度
