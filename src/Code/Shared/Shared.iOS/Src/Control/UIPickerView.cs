@@ -107,7 +107,7 @@ namespace Shared
         /// <param name="option3"></param>
         public void setCurrentItems(int option1, int option2, int option3)
         {
-            mRENVETOPickerView.SetCurrentItems((nint) option1, (nint)option2, (nint)option3);
+            mRENVETOPickerView.SetCurrentItems(option1, option2, option3);
         }
 
 
