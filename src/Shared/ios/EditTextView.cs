@@ -32,7 +32,7 @@ namespace Shared
         {
             get
             {
-                return (float)(float)iosUITextView.Font.PointSize;
+                return (float)iosUITextView.Font.PointSize;
             }
             set
             {
