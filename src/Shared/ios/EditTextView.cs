@@ -111,11 +111,11 @@ namespace Shared
             set
             {
                 placeholderTextColor = value;
-                byte blue = (byte)(placeholderTextColor / 256 / 256 % 256);
+                byte red = (byte)(placeholderTextColor / 256 / 256 % 256);
                 byte green = (byte)(placeholderTextColor / 256 % 256);
-                byte red = (byte)(placeholderTextColor % 256);
+                byte blue = (byte)(placeholderTextColor % 256);
                 byte alpha = (byte)(placeholderTextColor / 256 / 256 / 256 % 256);
-                _placeholderTextUIColor = UIColor.FromRGBA(blue, green, red, alpha);
+                _placeholderTextUIColor = UIColor.FromRGBA(red, green, blue, alpha);
                 iosUITextView.placeholderUILabel.TextColor = _placeholderTextUIColor;
             }
         }
@@ -290,11 +290,11 @@ namespace Shared
             set
             {
                 this.textColor = value;
-                byte blue = (byte)(textColor / 256 / 256 % 256);
+                byte red = (byte)(textColor / 256 / 256 % 256);
                 byte green = (byte)(textColor / 256 % 256);
-                byte red = (byte)(textColor % 256);
+                byte blue = (byte)(textColor % 256);
                 byte alpha = (byte)(textColor / 256 / 256 / 256 % 256);
-                iosUITextView.TextColor = UIColor.FromRGBA(blue, green, red, alpha);
+                iosUITextView.TextColor = UIColor.FromRGBA(red, green, blue, alpha);
             }
         }
 
@@ -313,21 +313,21 @@ namespace Shared
                 }
                 if (isSelected)
                 {
-                    byte blue = (byte)(this.SelectedBackgroundColor / 256 / 256 % 256);
+                    byte red = (byte)(this.SelectedBackgroundColor / 256 / 256 % 256);
                     byte green = (byte)(this.SelectedBackgroundColor / 256 % 256);
-                    byte red = (byte)(this.SelectedBackgroundColor % 256);
+                    byte blue = (byte)(this.SelectedBackgroundColor % 256);
                     byte alpha = (byte)(this.SelectedBackgroundColor / 256 / 256 / 256 % 256);
 
-                    iosUITextView.BackgroundColor = UIColor.FromRGBA(blue, green, red, alpha);
+                    iosUITextView.BackgroundColor = UIColor.FromRGBA(red, green, blue, alpha);
                 }
                 else
                 {
-                    byte blue = (byte)(this.BackgroundColor / 256 / 256 % 256);
+                    byte red = (byte)(this.BackgroundColor / 256 / 256 % 256);
                     byte green = (byte)(this.BackgroundColor / 256 % 256);
-                    byte red = (byte)(this.BackgroundColor % 256);
+                    byte blue = (byte)(this.BackgroundColor % 256);
                     byte alpha = (byte)(this.BackgroundColor / 256 / 256 / 256 % 256);
 
-                    iosUITextView.BackgroundColor = UIColor.FromRGBA(blue, green, red, alpha);
+                    iosUITextView.BackgroundColor = UIColor.FromRGBA(red, green, blue, alpha);
                 }
             }
         }
