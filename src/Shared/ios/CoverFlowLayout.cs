@@ -37,9 +37,9 @@ namespace Shared
                 /// 页面停止滚动
                 this.DecelerationEnded += (s, e) =>
                 {
-                    MyCoverFlowLayout sz = s as MyCoverFlowLayout;
+                    MyCoverFlowLayout scrollView = s as MyCoverFlowLayout;
                     /// x偏移量/一个页面的宽==页码
-                    int index = Convert.ToInt32(sz.ContentOffset.X / (sz.Frame.Width - this.CoverFlowLayout._RowPadding));
+                    int index = Convert.ToInt32(scrollView.ContentOffset.X / (scrollView.Frame.Width - this.CoverFlowLayout._RowPadding));
 
                     if (this.CoverFlowLayout.PageIndex != index)
                     {
@@ -188,9 +188,9 @@ namespace Shared
 
                 if (pageIndex != 0)
                 {
-                    var nfloat = iosUIScrolView.Subviews[pageIndex].Frame.X - _RowPadding;
-                    showRect = new CGRect(nfloat, 0, pageSize.Width, pageSize.Height);
-                    RENVETOUtils.WriteLine($"CGRect xx-------{nfloat}");
+                    var offsetX = iosUIScrolView.Subviews[pageIndex].Frame.X - _RowPadding;
+                    showRect = new CGRect(offsetX, 0, pageSize.Width, pageSize.Height);
+                    RENVETOUtils.WriteLine($"CGRect xx-------{offsetX}");
                 }
                 RENVETOUtils.WriteLine($"pageIndex xx-------{pageIndex}");
 
