@@ -91,9 +91,9 @@ namespace Shared
 				frame.Height = Height;
 				realViewGroup.Frame = frame;
 
-				var frame2 = lineUIView.Frame;
-				frame2.Y = base.Height - frame2.Height;
-				lineUIView.Frame = frame2;
+				var lineFrame = lineUIView.Frame;
+				lineFrame.Y = base.Height - lineFrame.Height;
+				lineUIView.Frame = lineFrame;
 			}
 		}
 		uint lineColor = 0x80818181;
@@ -259,12 +259,12 @@ namespace Shared
 		}
 		int GetAllRightViewWidth()
 		{
-			int leftWidth = 0;
+			int rightWidth = 0;
 			foreach (var item in this.rigthView)
 			{
-				leftWidth += item.Width;
+				rightWidth += item.Width;
 			}
-			return leftWidth;
+			return rightWidth;
 		}
 		/// <summary>
 		/// 添加一个左侧菜单
@@ -356,9 +356,9 @@ namespace Shared
 			this.viewGroup.AddSubview(realViewGroup);
 			viewGroup.Layer.MasksToBounds = true;
 			this.lineUIView.BackgroundColor = new UIColor(0.5058824f,0.5058824f,0.5058824f,0.8f);
-			var frame2 = lineUIView.Frame;
-			frame2.Height = 1;
-			lineUIView.Frame = frame2;
+			var lineFrame = lineUIView.Frame;
+			lineFrame.Height = 1;
+			lineUIView.Frame = lineFrame;
 			this.viewGroup.AddSubview(lineUIView);
 			((UIScrollView)viewGroup).ShowsHorizontalScrollIndicator = false;
 
