@@ -42,7 +42,7 @@ namespace Shared
 
 			public override void AddSubview(UIView view)
 			{
-				if (view.GetType() == typeof(UIImageView) && view.Tag != (nint)Int32.MinValue)
+				if (view.GetType() == typeof(UIImageView) && view.Tag != Int32.MinValue)
 				{
 
 				}
