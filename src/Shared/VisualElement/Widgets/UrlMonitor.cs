@@ -46,7 +46,7 @@ namespace Shared
 							try
 							{
 								var imageView = uiView as UIImageView;
-								imageView.Image = imimage (image);
+								imageView.Image = rotate (image);
 							}
 							catch { }
 						});
@@ -60,7 +60,7 @@ namespace Shared
 			isStarted = false;
 		}
 
-		UIImage imimage (UIImage image)
+		UIImage rotate (UIImage image)
 		{
 			if (Application.IsPad)
 				return image;
