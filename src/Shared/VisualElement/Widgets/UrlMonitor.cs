@@ -68,15 +68,15 @@ namespace Shared
 			CGRect imgRect = new CGRect (0, 0, image.Size.Height, image.Size.Width);//重新绘制后，图片的尺寸信息；
 			var m30 = -imgRect.Size.Height; var m31 = 0;
 
-			var startX = imgRect.Size.Height / imgRect.Size.Width;
-			var startY = imgRect.Size.Width / imgRect.Size.Height;
+			var scaleX = imgRect.Size.Height / imgRect.Size.Width;
+			var scaleY = imgRect.Size.Width / imgRect.Size.Height;
 			UIGraphics.BeginImageContext (imgRect.Size);
 			var canvasRef = UIGraphics.GetCurrentContext();
 			canvasRef.TranslateCTM(0.0f, imgRect.Size.Height);//先将图片下移；
 			canvasRef.ScaleCTM(1.0f, -1.0f);//再将图片沿着y轴翻转
 			canvasRef.RotateCTM((nfloat)radians);//旋转270°；
 			canvasRef.TranslateCTM(m30, m31);//再将图片平移到画布内；
-			canvasRef.ScaleCTM(startX,startY);
+			canvasRef.ScaleCTM(scaleX,scaleY);
 
 			canvasRef.DrawImage(new CGRect(0,0,imgRect.Size.Width,imgRect.Size.Height), image.CGImage);//重新绘制图片；
 			var rotateImage =  UIGraphics.GetImageFromCurrentImageContext();
