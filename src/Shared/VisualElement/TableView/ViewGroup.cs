@@ -26,10 +26,9 @@ namespace Shared
 				var backFrame = backgroundImage.Frame;
 				backFrame.Width = Width;
 				backgroundImage.Frame = backFrame;
-				var viewGroup = realViewGroup;
-				var viewGroupFrame = viewGroup.Frame;
+				var viewGroupFrame = realViewGroup.Frame;
 				viewGroupFrame.Width = Width;
-				viewGroup.Frame = viewGroupFrame;
+				realViewGroup.Frame = viewGroupFrame;
 			}
 			get { return base.Width; }
 		}
