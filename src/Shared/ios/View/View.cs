@@ -671,7 +671,7 @@ namespace Shared
 
 			if (UIDevice.CurrentDevice.CheckSystemVersion(11, 0))
 			{
-				uiView.Layer.CornerRadius = (nfloat)mAloneRadius;
+				uiView.Layer.CornerRadius = mAloneRadius;
 				uiView.Layer.MaskedCorners = (CACornerMask)(long)corner;
 			}
 			else
@@ -682,12 +682,12 @@ namespace Shared
 				maskLayer.Path = path.CGPath;
 				uiView.Layer.Mask = maskLayer;
 			}
-			uiView.Layer.BorderWidth = (nfloat)BorderWidth;
+			uiView.Layer.BorderWidth = BorderWidth;
 			byte alpha = (byte)((borderColor >> 24) & 0Xff);
 			byte red = (byte)((borderColor >> 16) & 0Xff);
 			byte green = (byte)((borderColor >> 8) & 0Xff);
 			byte blue = (byte)(borderColor & 0Xff);
-			uiView.Layer.BorderColor = new CGColor((nfloat)(red / 255f), (nfloat)(green / 255f), (nfloat)(blue / 255f), (nfloat)(alpha / 255f));
+			uiView.Layer.BorderColor = new CGColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		}
 		uint radius;
 		/// <summary>
@@ -718,14 +718,14 @@ namespace Shared
 			if (Radius != 0)
 			{
 				uiView.Layer.MasksToBounds = true;
-				uiView.Layer.CornerRadius = (nfloat)Radius;
+				uiView.Layer.CornerRadius = Radius;
 			}
-			uiView.Layer.BorderWidth = (nfloat)BorderWidth;
+			uiView.Layer.BorderWidth = BorderWidth;
 			byte alpha = (byte)((borderColor >> 24) & 0Xff);
 			byte red = (byte)((borderColor >> 16) & 0Xff);
 			byte green = (byte)((borderColor >> 8) & 0Xff);
 			byte blue = (byte)(borderColor & 0Xff);
-			uiView.Layer.BorderColor = new CGColor((nfloat)(red / 255f), (nfloat)(green / 255f), (nfloat)(blue / 255f), (nfloat)(alpha / 255f));
+			uiView.Layer.BorderColor = new CGColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		}
 		uint borderWidth;
 		/// <summary>
