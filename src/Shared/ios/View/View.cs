@@ -667,12 +667,12 @@ namespace Shared
 			BackgroundColor = backgroundColor;
 			uiView.Layer.MasksToBounds = true;
 
-			UIRectCorner corner = (UIRectCorner)(long)(ulong)mRadiusId;
+			UIRectCorner corner = (UIRectCorner)mRadiusId;
 
 			if (UIDevice.CurrentDevice.CheckSystemVersion(11, 0))
 			{
 				uiView.Layer.CornerRadius = mAloneRadius;
-				uiView.Layer.MaskedCorners = (CACornerMask)(long)corner;
+				uiView.Layer.MaskedCorners = (CACornerMask)corner;
 			}
 			else
 			{
