@@ -4,7 +4,7 @@ namespace Shared
     public class Alert
     {
         private UIAlertView myUIAlertView;
-        private bool flag;
+        private bool hasCancelButton;
         public System.Action<Alert, bool> ResultEventHandler;
 
         public Alert(string title, string message, string cancelButtonText, string okButtonText)
@@ -21,7 +21,7 @@ namespace Shared
                 {
                     if ((ulong)e.ButtonIndex == 0uL)
                     {
-                        if (flag)
+                        if (hasCancelButton)
                         {
                             this.ResultEventHandler(this, false);
                         }
@@ -42,7 +42,7 @@ namespace Shared
             if (cancelButtonText != null)
             {
                 this.myUIAlertView.AddButton(cancelButtonText);
-                flag = true;
+                hasCancelButton = true;
             }
             this.myUIAlertView.AddButton(okButtonText);
         }
