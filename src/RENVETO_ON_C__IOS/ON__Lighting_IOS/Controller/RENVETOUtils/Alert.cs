@@ -19,7 +19,7 @@ namespace Shared
             {
                 if (this.ResultEventHandler != null)
                 {
-                    if ((ulong)e.ButtonIndex == 0uL)
+                    if (e.ButtonIndex == 0)
                     {
                         if (hasCancelButton)
                         {
@@ -32,7 +32,7 @@ namespace Shared
                     }
                     else
                     {
-                        if ((ulong)e.ButtonIndex == 1uL)
+                        if (e.ButtonIndex == 1)
                         {
                             this.ResultEventHandler(this, true);
                         }
