@@ -39,20 +39,20 @@ namespace Shared
 				EndLoading();
 				mProgressLoadingView.BackgroundColor =mLoadingBackgroundColor;
 
-				float PP=0;
+				float progress=0;
 				int count=(int)(mTime*0.01f);
 
 				mLoadingThead = new Thread(delegate(object obj) {
 
 					try{
 						IsStartLoading=true;
-						while(PP<=1 && IsStartLoading){
+						while(progress<=1 && IsStartLoading){
 
-							PP+=0.01f;
+							progress+=0.01f;
 							Application.RunOnMainThread(() => {
 
 
-								Progress = PP;
+								Progress = progress;
 
 							});
 							Thread.Sleep(count);
