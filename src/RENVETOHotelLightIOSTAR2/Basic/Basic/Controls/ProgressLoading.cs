@@ -40,7 +40,7 @@ namespace Shared
 				mProgressLoadingView.BackgroundColor =mLoadingBackgroundColor;
 
 				float progress=0;
-				int count=(int)(mTime*0.01f);
+				int interval=(int)(mTime*0.01f);
 
 				mLoadingThead = new Thread(delegate(object obj) {
 
@@ -55,7 +55,7 @@ namespace Shared
 								Progress = progress;
 
 							});
-							Thread.Sleep(count);
+							Thread.Sleep(interval);
 						}
 					}catch{
 					}finally{
