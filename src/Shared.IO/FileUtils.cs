@@ -124,7 +124,7 @@ namespace Shared.IO
         /// <returns>图片字节集</returns>
         public static byte[] ReadImage1(string fileName)
         {
-            string fileName1 = fileName;
+            string originalFileName = fileName;
             fileName = "Phone/" + fileName;
             FileStream inputStream = null;
             try
@@ -134,9 +134,9 @@ namespace Shared.IO
                 {
                     inputStream = new FileStream(path, FileMode.Open, FileAccess.Read);
                 }
-                else if (File.Exists(Path.Combine(Application.RootPath, fileName1)))
+                else if (File.Exists(Path.Combine(Application.RootPath, originalFileName)))
                 {
-                    inputStream = new FileStream(Path.Combine(Application.RootPath, fileName1), FileMode.Open, FileAccess.Read);
+                    inputStream = new FileStream(Path.Combine(Application.RootPath, originalFileName), FileMode.Open, FileAccess.Read);
                 }
                 else if (File.Exists(fileName))
                 {
@@ -189,20 +189,20 @@ namespace Shared.IO
             {
                 return Path.Combine(Application.RootPath, fileName);
             }
-            string fileName1 = null;
+            string skinFileName = null;
             if (Application.Skin == null)
             {
-                fileName1 = "Phone/" + fileName;
+                skinFileName = "Phone/" + fileName;
             }
             else
             {
-                fileName1 = Application.Skin + "/" + fileName;
+                skinFileName = Application.Skin + "/" + fileName;
             }
-            if (File.Exists(Path.Combine(Application.RootPath, fileName1)))
+            if (File.Exists(Path.Combine(Application.RootPath, skinFileName)))
             {
-                return Path.Combine(Application.RootPath, fileName1);
+                return Path.Combine(Application.RootPath, skinFileName);
             }
-            string path = NSBundle.MainBundle.PathForResource(fileName1, null);
+            string path = NSBundle.MainBundle.PathForResource(skinFileName, null);
             if (path != null)
             {
                 return path;
