@@ -54,7 +54,7 @@ namespace com.renveto.on
             listener = null;
             Shared.RENVETOUtils.WriteLine("音乐服务停止!");
         }
-        static string getTempPath()
+        static string getMusicPath()
         {
             var dirs = Foundation.NSSearchPath.GetDirectories(Foundation.NSSearchPathDirectory.MusicDirectory, Foundation.NSSearchPathDomain.User, true);
             return dirs == null || dirs.Length == 0 ? "" : dirs[0];
@@ -65,7 +65,7 @@ namespace com.renveto.on
             {
                 return null;
             }
-            var root = Path.GetFullPath(getTempPath() + "/");
+            var root = Path.GetFullPath(getMusicPath() + "/");
             var full = Path.GetFullPath(root + name);
             return full.StartsWith(root, StringComparison.Ordinal) ? full : null;
         }
