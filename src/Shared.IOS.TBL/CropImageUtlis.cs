@@ -64,7 +64,7 @@ namespace Shared.IOS.TBL
             var cropImage = UIImage.FromImage(cgImage.WithImageInRect(new CGRect((width - w) / 2, (height - h) / 2, w, h)), 1, image.Orientation);
             string path = Path.Combine(Application.RootPath, mFileName);
             NSError error;
-            bool saved = cropImage.AsJPEG((nfloat)0.8f).Save(path, false, out error);
+            bool saved = cropImage.AsJPEG(0.8f).Save(path, false, out error);
             cropImage.Dispose();
             return saved ? path : null;
         }
