@@ -11,12 +11,12 @@ namespace Shared
         UIButton btnBackgroundColor;
         private class MyVerticalSeekBar : UIView
         {
-            private WeakReference<VerticalSeekBar> weakFingerColor;
+            private WeakReference<VerticalSeekBar> weakVerticalSeekBar;
             private nfloat startPointX;
 
             public MyVerticalSeekBar(VerticalSeekBar verticalSeekBar)
             {
-                weakFingerColor = new WeakReference<VerticalSeekBar>(verticalSeekBar);
+                weakVerticalSeekBar = new WeakReference<VerticalSeekBar>(verticalSeekBar);
             }
 
             public override UIView HitTest(CGPoint point, UIEvent uievent)
@@ -33,7 +33,7 @@ namespace Shared
                 parentScrolled(false);
                 var tempPoint = (touches.AnyObject as UITouch).LocationInView(this);
                 startPointX = tempPoint.X;
-                weakFingerColor.TryGetTarget(out VerticalSeekBar verticalSeekBar);
+                weakVerticalSeekBar.TryGetTarget(out VerticalSeekBar verticalSeekBar);
                 (verticalSeekBar)?.TouchEvent(EventActions.Down, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesMoved(Foundation.NSSet touches, UIEvent evt)
@@ -44,19 +44,19 @@ namespace Shared
                 {
                     parentScrolled(true);
                 }
-                weakFingerColor.TryGetTarget(out VerticalSeekBar fingerColor);
-                (fingerColor)?.TouchEvent(EventActions.Move, (touches.AnyObject as UITouch).LocationInView(this));
+                weakVerticalSeekBar.TryGetTarget(out VerticalSeekBar verticalSeekBar);
+                (verticalSeekBar)?.TouchEvent(EventActions.Move, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesEnded(Foundation.NSSet touches, UIEvent evt)
             {
                 parentScrolled(true);
-                weakFingerColor.TryGetTarget(out VerticalSeekBar verticalSeekBar);
+                weakVerticalSeekBar.TryGetTarget(out VerticalSeekBar verticalSeekBar);
                 (verticalSeekBar)?.TouchEvent(EventActions.Up, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesCancelled(Foundation.NSSet touches, UIEvent evt)
             {
                 parentScrolled(true);
-                weakFingerColor.TryGetTarget(out VerticalSeekBar verticalSeekBar);
+                weakVerticalSeekBar.TryGetTarget(out VerticalSeekBar verticalSeekBar);
                 (verticalSeekBar)?.TouchEvent(EventActions.Cancel, (touches.AnyObject as UITouch).LocationInView(this));
             }
 
