@@ -8,15 +8,15 @@ namespace Shared
     {
         private class MyVerticalScrolViewLayout : UIScrollView
         {
-            private WeakReference<VerticalScrolViewLayout> weakLinearLayout;
+            private WeakReference<VerticalScrolViewLayout> weakLayout;
             public MyVerticalScrolViewLayout(VerticalScrolViewLayout verticalScrolViewLayout)
             {
-                weakLinearLayout = new WeakReference<VerticalScrolViewLayout>(verticalScrolViewLayout);
+                weakLayout = new WeakReference<VerticalScrolViewLayout>(verticalScrolViewLayout);
 
                 Scrolled += (sender, e) =>
                 {
-                    weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
-                    (linearLayout)?.ScrolledEventHandler?.Invoke(this, new MouseEventArgs
+                    weakLayout.TryGetTarget(out VerticalScrolViewLayout layout);
+                    (layout)?.ScrolledEventHandler?.Invoke(this, new MouseEventArgs
                     {
                         X = (float)(sender as MyVerticalScrolViewLayout).ContentOffset.X,
                         Y = (float)(sender as MyVerticalScrolViewLayout).ContentOffset.Y
@@ -26,23 +26,23 @@ namespace Shared
             }
             public override void TouchesBegan(Foundation.NSSet touches, UIEvent evt)
             {
-                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
-                (linearLayout)?.TouchEvent(EventActions.Down, (touches.AnyObject as UITouch).LocationInView(this));
+                weakLayout.TryGetTarget(out VerticalScrolViewLayout layout);
+                (layout)?.TouchEvent(EventActions.Down, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesMoved(Foundation.NSSet touches, UIEvent evt)
             {
-                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
-                (linearLayout)?.TouchEvent(EventActions.Move, (touches.AnyObject as UITouch).LocationInView(this));
+                weakLayout.TryGetTarget(out VerticalScrolViewLayout layout);
+                (layout)?.TouchEvent(EventActions.Move, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesEnded(Foundation.NSSet touches, UIEvent evt)
             {
-                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
-                (linearLayout)?.TouchEvent(EventActions.Up, (touches.AnyObject as UITouch).LocationInView(this));
+                weakLayout.TryGetTarget(out VerticalScrolViewLayout layout);
+                (layout)?.TouchEvent(EventActions.Up, (touches.AnyObject as UITouch).LocationInView(this));
             }
             public override void TouchesCancelled(Foundation.NSSet touches, UIEvent evt)
             {
-                weakLinearLayout.TryGetTarget(out VerticalScrolViewLayout linearLayout);
-                (linearLayout)?.TouchEvent(EventActions.Cancel, (touches.AnyObject as UITouch).LocationInView(this));
+                weakLayout.TryGetTarget(out VerticalScrolViewLayout layout);
+                (layout)?.TouchEvent(EventActions.Cancel, (touches.AnyObject as UITouch).LocationInView(this));
             }
 
             public override void AddSubview(UIView view)
