@@ -73,15 +73,15 @@ namespace Shared
             {
                 return;
             }
-            var FramType = viewList[0].RealView.Frame;
-            FramType.Y = 0;
-            viewList[0].RealView.Frame = FramType;
+            var frame = viewList[0].RealView.Frame;
+            frame.Y = 0;
+            viewList[0].RealView.Frame = frame;
 
             for (int i = 1; i < viewList.Count; i++)
             {
-                FramType = viewList[i].RealView.Frame;
-                FramType.Y = viewList[i - 1].RealView.Frame.Bottom;
-                viewList[i].RealView.Frame = FramType;
+                frame = viewList[i].RealView.Frame;
+                frame.Y = viewList[i - 1].RealView.Frame.Bottom;
+                viewList[i].RealView.Frame = frame;
             }
 
             var vg = (viewGroup as MyVerticalScrolViewLayout);
