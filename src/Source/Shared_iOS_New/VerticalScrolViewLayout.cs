@@ -84,10 +84,9 @@ namespace Shared
                 viewList[i].RealView.Frame = frame;
             }
 
-            var vg = (viewGroup as MyVerticalScrolViewLayout);
-            vg.ContentSize = new CoreGraphics.CGSize(
+            (viewGroup as MyVerticalScrolViewLayout).ContentSize = new CoreGraphics.CGSize(
                 0,
-                (float)(viewList[viewList.Count - 1].Bottom <= Height ? Height + 1 : viewList[viewList.Count - 1].Bottom));
+                viewList[viewList.Count - 1].Bottom <= Height ? Height + 1 : viewList[viewList.Count - 1].Bottom);
         }
 
         public override void RemoveAll()
