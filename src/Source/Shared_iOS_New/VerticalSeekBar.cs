@@ -334,8 +334,7 @@ namespace Shared
             }
             else
             {
-                bool tempBool = (DateTime.Now - dateTime).TotalMilliseconds > SleepTime;
-                if (tempBool)
+                if ((DateTime.Now - dateTime).TotalMilliseconds > SleepTime)
                 {
                     dateTime = DateTime.Now;
                     delayDateTime = DateTime.Now;
