@@ -187,7 +187,7 @@ namespace Shared
         {
             get
             {
-                return (int)((nfloat)Max * (validHeight - btnThum.Frame.Y) / validHeight);
+                return (int)(Max * (validHeight - btnThum.Frame.Y) / validHeight);
             }
             set
             {
@@ -206,7 +206,7 @@ namespace Shared
                 }
 
                 var tempCGRect = btnThum.Frame;
-                tempCGRect.Y = (nfloat)(1f * (Max - progress) / Max) * validHeight;
+                tempCGRect.Y = (1f * (Max - progress) / Max) * validHeight;
                 btnThum.Frame = tempCGRect;
 
 
