@@ -99,17 +99,17 @@ namespace Shared
 
         UIImage createImageWithColor(UIColor color)
         {
-            var temp = new CGRect(0.0f, 0.0f, btnThum.Frame.Width, btnThum.Frame.Width);
-            UIGraphics.BeginImageContext(temp.Size);
-            CGContext tempCGContext = UIGraphics.GetCurrentContext();
+            var rect = new CGRect(0.0f, 0.0f, btnThum.Frame.Width, btnThum.Frame.Width);
+            UIGraphics.BeginImageContext(rect.Size);
+            CGContext context = UIGraphics.GetCurrentContext();
 
-            tempCGContext.SetFillColor(color.CGColor);
-            tempCGContext.FillRect(temp);
+            context.SetFillColor(color.CGColor);
+            context.FillRect(rect);
             UIImage TempUIImage = UIGraphics.GetImageFromCurrentImageContext();
             UIGraphics.EndImageContext();
             UIGraphics.BeginImageContextWithOptions(TempUIImage.Size, false, 0.0f);
-            UIBezierPath.FromRoundedRect(temp, btnThum.Frame.Width / 2).AddClip();
-            TempUIImage.Draw(temp);
+            UIBezierPath.FromRoundedRect(rect, btnThum.Frame.Width / 2).AddClip();
+            TempUIImage.Draw(rect);
             UIImage image = UIGraphics.GetImageFromCurrentImageContext();
             UIGraphics.EndImageContext();
             return image;
