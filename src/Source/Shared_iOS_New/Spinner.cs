@@ -88,15 +88,15 @@ namespace Shared
                         }
                     }
                 }
-                var fColor = Content.Frame;
-                fColor.Y = Application.CurrentHeight;
-                Content.Frame = fColor;
+                var contentFrame = Content.Frame;
+                contentFrame.Y = Application.CurrentHeight;
+                Content.Frame = contentFrame;
                 Application.RootFrameLayout.AddSubview(Content);
 
                 UIView.AnimateNotify(0.6f, 0.01f, UIViewAnimationOptions.CurveLinear, () =>
                 {
-                    fColor.Y = 0;
-                    Content.Frame = fColor;
+                    contentFrame.Y = 0;
+                    Content.Frame = contentFrame;
                 }, null);
             };
         }
@@ -105,9 +105,9 @@ namespace Shared
         {
             UIView.AnimateNotify(0.6f, 0.01f, UIViewAnimationOptions.CurveLinear, () =>
             {
-                var fColor = uIScrollView.Frame;
-                fColor.Y = Application.CurrentHeight;
-                uIScrollView.Frame = fColor;
+                var frame = uIScrollView.Frame;
+                frame.Y = Application.CurrentHeight;
+                uIScrollView.Frame = frame;
             }, (bool b) =>
             {
                 if (b)
