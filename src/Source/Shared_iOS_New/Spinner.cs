@@ -24,8 +24,8 @@ namespace Shared
                 var Content = new UIScrollView();
                 Content.BackgroundColor = UIColor.Clear;
                 var frame = Content.Frame;
-                frame.Width = (float)Application.CurrentWidth;
-                frame.Height = (float)Application.CurrentHeight;
+                frame.Width = Application.CurrentWidth;
+                frame.Height = Application.CurrentHeight;
                 Content.Frame = frame;
                 Content.Alpha = 0.94f;
                 Content.AddGestureRecognizer(new UITapGestureRecognizer(() =>
@@ -35,8 +35,8 @@ namespace Shared
 
                 int height = 40;
                 var contentSize = Content.ContentSize;
-                contentSize.Width = (float)Application.CurrentWidth;
-                contentSize.Height = (float)height * AdapterStr.Length;
+                contentSize.Width = Application.CurrentWidth;
+                contentSize.Height = height * AdapterStr.Length;
                 Content.ContentSize = contentSize;
                 contentSize.Width = 20;
                 contentSize.Height = 20;
