@@ -182,7 +182,7 @@ namespace Shared
 
 		public void RefreshWidth (){
 			var labelWidth = GetTextWidth ();
-			var frameW =(int) labelWidth + 40;
+			var frameW =labelWidth + 40;
 			if (frameW > Frame.Width - 20) {
 				frameW = (int)(Frame.Width-20);
 			} else if (frameW < 120) {
