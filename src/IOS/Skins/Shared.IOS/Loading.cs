@@ -117,19 +117,19 @@ namespace Shared
 			this.AddSubview (backUIView);
 
 
-			var point2 = activitySpinner.Center;
-			point2.X = backUIView.Frame.Width / 2;
-			point2.Y = (backUIView.Frame.Height-62)/2+20;
-			activitySpinner.Center =point2;
+			var spinnerCenter = activitySpinner.Center;
+			spinnerCenter.X = backUIView.Frame.Width / 2;
+			spinnerCenter.Y = (backUIView.Frame.Height-62)/2+20;
+			activitySpinner.Center =spinnerCenter;
 			backUIView.AddSubview (activitySpinner);
 			activitySpinner.BackgroundColor = UIColor.Clear;
 			activitySpinner.Color = UIColor.Gray;
 
-			var rect2 = uiLabel.Frame;
-			rect2.Y = backUIView.Frame.Height - 42;
-			rect2.Width = backUIView.Frame.Width;
-			rect2.Height = 22;
-			uiLabel.Frame = rect2;
+			var labelRect = uiLabel.Frame;
+			labelRect.Y = backUIView.Frame.Height - 42;
+			labelRect.Width = backUIView.Frame.Width;
+			labelRect.Height = 22;
+			uiLabel.Frame = labelRect;
 			uiLabel.BackgroundColor = UIColor.Clear;
 			uiLabel.TextColor = UIColor.Gray;
 			uiLabel.TextAlignment = UITextAlignment.Center;
