@@ -18,9 +18,9 @@ namespace Shared
 			realViewGroup = iosUIScrolView;
 			iosUIPageControl = new UIPageControl ();
 			iosUIPageControl.Enabled = false;
-			var point = iosUIPageControl.Frame;
-			point.Height = 16;
-			iosUIPageControl.Frame = point;
+			var pageControlFrame = iosUIPageControl.Frame;
+			pageControlFrame.Height = 16;
+			iosUIPageControl.Frame = pageControlFrame;
 			iosUIScrolView.PagingEnabled = true;
 			iosUIScrolView.Bounces = false;//去掉弹跳,能避免一进去就滚动一点点的bug
 			iosUIScrolView.ShowsHorizontalScrollIndicator = false;
@@ -109,9 +109,9 @@ namespace Shared
 				if (IsCanRefresh == false) {
 					return;
 				}
-				var point = iosUIPageControl.Frame;
-				point.Width = Width;
-				iosUIPageControl.Frame = point;
+				var pageControlFrame = iosUIPageControl.Frame;
+				pageControlFrame.Width = Width;
+				iosUIPageControl.Frame = pageControlFrame;
 			}
 		}
 
@@ -125,9 +125,9 @@ namespace Shared
 				if (IsCanRefresh == false) {
 					return;
 				}
-				var point = iosUIPageControl.Frame;
-				point.Y = Height - point.Height;
-				iosUIPageControl.Frame = point;
+				var pageControlFrame = iosUIPageControl.Frame;
+				pageControlFrame.Y = Height - pageControlFrame.Height;
+				iosUIPageControl.Frame = pageControlFrame;
 			}
 		}
 
