@@ -91,12 +91,12 @@ namespace Shared
 
         public override void RegisteredForRemoteNotifications(UIApplication application, Foundation.NSData deviceToken)
         {
-            byte[] array = new byte[(ulong)deviceToken.Length];
-            Marshal.Copy(deviceToken.Bytes, array, 0, array.Length);
+            byte[] tokenBytes = new byte[(ulong)deviceToken.Length];
+            Marshal.Copy(deviceToken.Bytes, tokenBytes, 0, tokenBytes.Length);
             StringBuilder stringBuilder = new StringBuilder();
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < tokenBytes.Length; i++)
             {
-                stringBuilder.AppendFormat("{0:x2}", array[i]);
+                stringBuilder.AppendFormat("{0:x2}", tokenBytes[i]);
             }
             string deviceTokenString = stringBuilder.ToString();
             if (Foundation.NSUserDefaults.StandardUserDefaults.StringForKey("PushDeviceToken") != deviceTokenString)
