@@ -5,7 +5,7 @@ namespace Shared
     /// </summary>
     public class Dialog
     {
-        Button tempButton;
+        Button maskButton;
 
         /// <summary>
         /// 弹出内容载体控件,组装在其中
@@ -14,14 +14,14 @@ namespace Shared
 
         public Dialog()
         {
-            tempButton = new Button()
+            maskButton = new Button()
             {
                 Visible = false,
                 Width = LayoutParams.MatchParent,
                 Height = LayoutParams.MatchParent,
                 BackgroundColor = 0x88323232,
             };
-            Application.MainPage.AddChidren(tempButton);
+            Application.MainPage.AddChidren(maskButton);
 
             mainFrameLayout = new FrameLayout()
             {
@@ -132,10 +132,10 @@ namespace Shared
         /// </summary>
         public void Show()
         {
-            tempButton.Visible = true;
+            maskButton.Visible = true;
             mainFrameLayout.Visible = true;
             mainFrameLayout.Gravity = Gravity.Center;
-            tempButton.BringToFront();
+            maskButton.BringToFront();
             mainFrameLayout.BringToFront();
         }
 
@@ -144,7 +144,7 @@ namespace Shared
         /// </summary>
         public void Close()
         {
-            tempButton.RemoveFromParent();
+            maskButton.RemoveFromParent();
             mainFrameLayout.RemoveFromParent();
         }
     }
