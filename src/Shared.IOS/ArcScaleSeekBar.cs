@@ -131,11 +131,11 @@ namespace Shared
         {
             set
             {
-                byte b = (byte)((value / 256 / 256) % 256);
+                byte r = (byte)((value / 256 / 256) % 256);
                 byte g = (byte)((value / 256) % 256);
-                byte r = (byte)((value) % 256);
+                byte b = (byte)((value) % 256);
                 byte a = (byte)((value / 256 / 256 / 256) % 256);
-                mRENVETOArcScaleSeekBar.MProgressTextColor = UIColor.FromRGBA(b, g, r, a);
+                mRENVETOArcScaleSeekBar.MProgressTextColor = UIColor.FromRGBA(r, g, b, a);
             }
         }
 

@@ -124,11 +124,11 @@ namespace Shared
         {
             set
             {
-                byte b = (byte)((value / 256 / 256) % 256);
+                byte r = (byte)((value / 256 / 256) % 256);
                 byte g = (byte)((value / 256) % 256);
-                byte r = (byte)((value) % 256);
+                byte b = (byte)((value) % 256);
                 byte a = (byte)((value / 256 / 256 / 256) % 256);
-                mHDLOACCurtainSeekBar.MProgressTextColor = UIColor.FromRGBA(b, g, r, a);
+                mHDLOACCurtainSeekBar.MProgressTextColor = UIColor.FromRGBA(r, g, b, a);
             }
         }
 

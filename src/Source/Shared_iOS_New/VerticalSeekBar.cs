@@ -228,11 +228,11 @@ namespace Shared
                 {
                     return;
                 }
-                int blue = (int)(progressColor >> 8 >> 8 & 0xFF);
+                int red = (int)(progressColor >> 8 >> 8 & 0xFF);
                 int green = (int)(progressColor >> 8 & 0xFF);
-                int red = (int)(progressColor & 0xFF);
+                int blue = (int)(progressColor & 0xFF);
                 int alpha = (int)((progressColor >> 8 >> 8 >> 8) & 0xFF);
-                btnProgressColor.BackgroundColor = UIColor.FromRGBA(blue, green, red, alpha);
+                btnProgressColor.BackgroundColor = UIColor.FromRGBA(red, green, blue, alpha);
             }
         }
 
@@ -247,11 +247,11 @@ namespace Shared
                 {
                     return;
                 }
-                int blue = (int)(backgroundColor >> 8 >> 8 & 0xFF);
+                int red = (int)(backgroundColor >> 8 >> 8 & 0xFF);
                 int green = (int)(backgroundColor >> 8 & 0xFF);
-                int red = (int)(backgroundColor & 0xFF);
+                int blue = (int)(backgroundColor & 0xFF);
                 int alpha = (int)((backgroundColor >> 8 >> 8 >> 8) & 0xFF);
-                btnBackgroundColor.BackgroundColor = UIColor.FromRGBA(blue, green, red, alpha);
+                btnBackgroundColor.BackgroundColor = UIColor.FromRGBA(red, green, blue, alpha);
             }
         }
 
@@ -266,13 +266,13 @@ namespace Shared
                 {
                     return;
                 }
-                int blue = (int)(thumbColor >> 8 >> 8 & 0xFF);
+                int red = (int)(thumbColor >> 8 >> 8 & 0xFF);
                 int green = (int)(thumbColor >> 8 & 0xFF);
-                int red = (int)(thumbColor & 0xFF);
+                int blue = (int)(thumbColor & 0xFF);
                 int alpha = (int)((thumbColor >> 8 >> 8 >> 8) & 0xFF);
 
                 btnThum.SetBackgroundImage(createImageWithColor(
-                    UIColor.FromRGBA(blue, green, red, alpha)), UIControlState.Disabled);
+                    UIColor.FromRGBA(red, green, blue, alpha)), UIControlState.Disabled);
             }
         }
 

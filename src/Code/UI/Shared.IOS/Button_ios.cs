@@ -220,11 +220,11 @@ namespace Shared
                 {
                     return;
                 }
-                byte b = (byte)((textColor / 256 / 256) % 256);
+                byte r = (byte)((textColor / 256 / 256) % 256);
                 byte g = (byte)((textColor / 256) % 256);
-                byte r = (byte)((textColor) % 256);
+                byte b = (byte)((textColor) % 256);
                 byte a = (byte)((textColor / 256 / 256 / 256) % 256);
-                iosButton.SetTitleColor(UIColor.FromRGBA(b, g, r, a), UIControlState.Normal);
+                iosButton.SetTitleColor(UIColor.FromRGBA(r, g, b, a), UIControlState.Normal);
             }
         }
 
@@ -245,11 +245,11 @@ namespace Shared
                 {
                     return;
                 }
-                byte b = (byte)((selecteTextColor / 256 / 256) % 256);
+                byte r = (byte)((selecteTextColor / 256 / 256) % 256);
                 byte g = (byte)((selecteTextColor / 256) % 256);
-                byte r = (byte)((selecteTextColor) % 256);
+                byte b = (byte)((selecteTextColor) % 256);
                 byte a = (byte)((selecteTextColor / 256 / 256 / 256) % 256);
-                iosButton.SetTitleColor(UIColor.FromRGBA(b, g, r, a), UIControlState.Normal);
+                iosButton.SetTitleColor(UIColor.FromRGBA(r, g, b, a), UIControlState.Normal);
             }
         }
 
@@ -274,11 +274,11 @@ namespace Shared
                     {
                         if (SelectedImagePath == null)
                         {
-                            byte b = (byte)((SelectedBackgroundColor / 256 / 256) % 256);
+                            byte r = (byte)((SelectedBackgroundColor / 256 / 256) % 256);
                             byte g = (byte)((SelectedBackgroundColor / 256) % 256);
-                            byte r = (byte)((SelectedBackgroundColor) % 256);
+                            byte b = (byte)((SelectedBackgroundColor) % 256);
                             byte a = (byte)((SelectedBackgroundColor / 256 / 256 / 256) % 256);
-                            iosButton.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                            iosButton.BackgroundColor = UIColor.FromRGBA(r, g, b, a);
                             iosButton.SetBackgroundImage(null, UIControlState.Normal);
                         }
                         else
@@ -298,11 +298,11 @@ namespace Shared
                         {
                             if (UnSelectedImagePath == null)
                             {
-                                byte b = (byte)((BackgroundColor / 256 / 256) % 256);
+                                byte r = (byte)((BackgroundColor / 256 / 256) % 256);
                                 byte g = (byte)((BackgroundColor / 256) % 256);
-                                byte r = (byte)((BackgroundColor) % 256);
+                                byte b = (byte)((BackgroundColor) % 256);
                                 byte a = (byte)((BackgroundColor / 256 / 256 / 256) % 256);
-                                iosButton.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                                iosButton.BackgroundColor = UIColor.FromRGBA(r, g, b, a);
                                 iosButton.SetBackgroundImage(null, UIControlState.Normal);
                             }
                             else

@@ -171,12 +171,12 @@ namespace Shared
             set
             {
                 placeholderTextColor = value;
-                byte b = (byte)((placeholderTextColor / 256 / 256) % 256);
+                byte r = (byte)((placeholderTextColor / 256 / 256) % 256);
                 byte g = (byte)((placeholderTextColor / 256) % 256);
-                byte r = (byte)((placeholderTextColor) % 256);
+                byte b = (byte)((placeholderTextColor) % 256);
                 byte a = (byte)((placeholderTextColor / 256 / 256 / 256) % 256);
 
-                _placeholderTextUIColor = UIColor.FromRGBA(b, g, r, a);
+                _placeholderTextUIColor = UIColor.FromRGBA(r, g, b, a);
                 setPlaceholderTextAndColor();
             }
         }
@@ -270,11 +270,11 @@ namespace Shared
             set
             {
                 textColor = value;
-                byte b = (byte)((textColor / 256 / 256) % 256);
+                byte r = (byte)((textColor / 256 / 256) % 256);
                 byte g = (byte)((textColor / 256) % 256);
-                byte r = (byte)((textColor) % 256);
+                byte b = (byte)((textColor) % 256);
                 byte a = (byte)((textColor / 256 / 256 / 256) % 256);
-                iosUITextView.TextColor = UIColor.FromRGBA(b, g, r, a);
+                iosUITextView.TextColor = UIColor.FromRGBA(r, g, b, a);
             }
         }
 
@@ -321,11 +321,11 @@ namespace Shared
                 {
                     if (SelectedImagePath == null)
                     {
-                        byte b = (byte)((SelectedBackgroundColor / 256 / 256) % 256);
+                        byte r = (byte)((SelectedBackgroundColor / 256 / 256) % 256);
                         byte g = (byte)((SelectedBackgroundColor / 256) % 256);
-                        byte r = (byte)((SelectedBackgroundColor) % 256);
+                        byte b = (byte)((SelectedBackgroundColor) % 256);
                         byte a = (byte)((SelectedBackgroundColor / 256 / 256 / 256) % 256);
-                        iosUITextView.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                        iosUITextView.BackgroundColor = UIColor.FromRGBA(r, g, b, a);
                     }
                     else
                     {
@@ -337,11 +337,11 @@ namespace Shared
                 {
                     if (UnSelectedImagePath == null)
                     {
-                        byte b = (byte)((BackgroundColor / 256 / 256) % 256);
+                        byte r = (byte)((BackgroundColor / 256 / 256) % 256);
                         byte g = (byte)((BackgroundColor / 256) % 256);
-                        byte r = (byte)((BackgroundColor) % 256);
+                        byte b = (byte)((BackgroundColor) % 256);
                         byte a = (byte)((BackgroundColor / 256 / 256 / 256) % 256);
-                        iosUITextView.BackgroundColor = UIColor.FromRGBA(b, g, r, a);
+                        iosUITextView.BackgroundColor = UIColor.FromRGBA(r, g, b, a);
                     }
                     else
                     {

@@ -84,12 +84,12 @@ namespace Shared
 
 			set {
 				progressColor = value;
-				int blue = (byte)((progressColor / 0x100 / 0x100) % 0x100);
+				int red = (byte)((progressColor / 0x100 / 0x100) % 0x100);
 				int green = (byte)((progressColor / 0x100) % 0x100);
-				int red = (byte)(progressColor % 0x100);
+				int blue = (byte)(progressColor % 0x100);
 				int alpha = (byte)((progressColor / 0x100 / 0x100 / 0x100) % 0x100);
 
-				currentRealView.MinimumTrackTintColor = UIColor.FromRGBA (blue, green, red, alpha);
+				currentRealView.MinimumTrackTintColor = UIColor.FromRGBA (red, green, blue, alpha);
 
 			}
 		}
@@ -105,12 +105,12 @@ namespace Shared
 
 			set {
 				backgroundColor = value;
-				int blue = (byte)((backgroundColor / 0x100 / 0x100) % 0x100);
+				int red = (byte)((backgroundColor / 0x100 / 0x100) % 0x100);
 				int green = (byte)((backgroundColor / 0x100) % 0x100);
-				int red = (byte)(backgroundColor % 0x100);
+				int blue = (byte)(backgroundColor % 0x100);
 				int alpha = (byte)((backgroundColor / 0x100 / 0x100 / 0x100) % 0x100);
 
-				currentRealView.MaximumTrackTintColor = UIColor.FromRGBA (blue, green, red, alpha);
+				currentRealView.MaximumTrackTintColor = UIColor.FromRGBA (red, green, blue, alpha);
 
 			}
 		}
@@ -126,12 +126,12 @@ namespace Shared
 
 			set {
 				thumbColor = value;
-				int blue = (byte)((thumbColor / 0x100 / 0x100) % 0x100);
+				int red = (byte)((thumbColor / 0x100 / 0x100) % 0x100);
 				int green = (byte)((thumbColor / 0x100) % 0x100);
-				int red = (byte)(thumbColor % 0x100);
+				int blue = (byte)(thumbColor % 0x100);
 				int alpha = (byte)((thumbColor / 0x100 / 0x100 / 0x100) % 0x100);
 
-				currentRealView.SetThumbImage (createImageWithColor (UIColor.FromRGBA (blue, green, red, alpha)), UIControlState.Normal);
+				currentRealView.SetThumbImage (createImageWithColor (UIColor.FromRGBA (red, green, blue, alpha)), UIControlState.Normal);
 			}
 		}
 
@@ -204,12 +204,12 @@ namespace Shared
 			set {
 				thumbRadius = value;
 
-				int blue = (byte)((thumbColor / 0x100 / 0x100) % 0x100);
+				int red = (byte)((thumbColor / 0x100 / 0x100) % 0x100);
 				int green = (byte)((thumbColor / 0x100) % 0x100);
-				int red = (byte)(thumbColor % 0x100);
+				int blue = (byte)(thumbColor % 0x100);
 				int alpha = (byte)((thumbColor / 0x100 / 0x100 / 0x100) % 0x100);
 
-				currentRealView.SetThumbImage (createImageWithColor (UIColor.FromRGBA (blue, green, red, alpha)), UIControlState.Normal);
+				currentRealView.SetThumbImage (createImageWithColor (UIColor.FromRGBA (red, green, blue, alpha)), UIControlState.Normal);
 
 					
 			}

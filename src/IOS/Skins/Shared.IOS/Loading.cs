@@ -158,12 +158,12 @@ namespace Shared
 				loadingBackgroundColor = value;
 
 				if (GetType () != typeof(ImageView)) {
-					byte blue = (byte)((loadingBackgroundColor / 0x100 / 0x100) % 0x100);
+					byte red = (byte)((loadingBackgroundColor / 0x100 / 0x100) % 0x100);
 					byte green = (byte)((loadingBackgroundColor / 0x100) % 0x100);
-					byte red = (byte)(loadingBackgroundColor % 0x100);
+					byte blue = (byte)(loadingBackgroundColor % 0x100);
 					byte alpha = (byte)((loadingBackgroundColor / 0x100 / 0x100 / 0x100) % 0x100);
 
-					backUIView.BackgroundColor = UIColor.FromRGBA (blue, green, red, alpha);
+					backUIView.BackgroundColor = UIColor.FromRGBA (red, green, blue, alpha);
 
 					this.backUIView.Layer.MasksToBounds = true;
 					this.backUIView.Layer.CornerRadius = 6;

@@ -166,13 +166,13 @@ namespace Shared
         {
             set
             {
-                uint mEndColorA = value / 256 / 256 % 256;
-                uint mEndColorR = value / 256 % 256;
-                uint mEndColorG = value % 256;
-                uint mEndColorB = value / 256 / 256 / 256 % 256;
-                mRENVETORollCurtainSeekBar.MProgressTextColor = UIColor.FromRGBA((byte) mEndColorA, (byte) mEndColorR,
-                    (byte) mEndColorG,
-                    (byte) mEndColorB);
+                uint mEndColorR = value / 256 / 256 % 256;
+                uint mEndColorG = value / 256 % 256;
+                uint mEndColorB = value % 256;
+                uint mEndColorA = value / 256 / 256 / 256 % 256;
+                mRENVETORollCurtainSeekBar.MProgressTextColor = UIColor.FromRGBA((byte) mEndColorR, (byte) mEndColorG,
+                    (byte) mEndColorB,
+                    (byte) mEndColorA);
             }
         }
 

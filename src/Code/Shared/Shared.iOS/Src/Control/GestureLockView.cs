@@ -84,12 +84,12 @@ namespace Shared
         {
             set
             {
-                uint mColorA = value / 256 / 256 % 256;
-                uint mColorR = value / 256 % 256;
-                uint mColorG = value % 256;
-                uint mColorB = value / 256 / 256 / 256 % 256;
+                uint mColorR = value / 256 / 256 % 256;
+                uint mColorG = value / 256 % 256;
+                uint mColorB = value % 256;
+                uint mColorA = value / 256 / 256 / 256 % 256;
                 mRENVETOGestureLockView.SelectedLineColor =
-                    UIColor.FromRGBA((byte) mColorA, (byte) mColorR, (byte) mColorG, (byte) mColorB);
+                    UIColor.FromRGBA((byte) mColorR, (byte) mColorG, (byte) mColorB, (byte) mColorA);
             }
         }
 
@@ -97,12 +97,12 @@ namespace Shared
         {
             set
             {
-                uint mColorA = value / 256 / 256 % 256;
-                uint mColorR = value / 256 % 256;
-                uint mColorG = value % 256;
-                uint mColorB = value / 256 / 256 / 256 % 256;
+                uint mColorR = value / 256 / 256 % 256;
+                uint mColorG = value / 256 % 256;
+                uint mColorB = value % 256;
+                uint mColorA = value / 256 / 256 / 256 % 256;
                 mRENVETOGestureLockView.ErrorLineColor =
-                    UIColor.FromRGBA((byte) mColorA, (byte) mColorR, (byte) mColorG, (byte) mColorB);
+                    UIColor.FromRGBA((byte) mColorR, (byte) mColorG, (byte) mColorB, (byte) mColorA);
             }
         }
 

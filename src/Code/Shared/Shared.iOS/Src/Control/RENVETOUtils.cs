@@ -36,11 +36,11 @@ namespace Shared
         /// <returns></returns>
         public static UIColor GetUIColorWithUint(uint uintColor)
         {
-            var mClR = uintColor % 256;
+            var mClB = uintColor % 256;
             var mClG = uintColor / 256 % 256;
-            var mClB = uintColor / 256 / 256 % 256;
+            var mClR = uintColor / 256 / 256 % 256;
             var mClA = uintColor / 256 / 256 / 256 % 256;
-            return UIColor.FromRGBA((byte) mClB, (byte) mClG, (byte) mClR, (byte) mClA);
+            return UIColor.FromRGBA((byte) mClR, (byte) mClG, (byte) mClB, (byte) mClA);
         }
 
         public static UIImage createQRCode(string url, int size = 500)

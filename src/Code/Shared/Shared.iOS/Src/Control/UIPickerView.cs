@@ -174,11 +174,11 @@ namespace Shared
         /// <param name="mColor"></param>
         public void setTextColorCenter(uint mColor, int indexID)
         {
-            uint mColorA = mColor / 256 / 256 % 256;
-            uint mColorR = mColor / 256 % 256;
-            uint mColorG = mColor % 256;
-            uint mColorB = mColor / 256 / 256 / 256 % 256;
-            mRENVETOPickerView.SetTextColorCenter(UIColor.FromRGBA((byte) mColorA, (byte) mColorR, (byte) mColorG, (byte) mColorB), indexID);
+            uint mColorR = mColor / 256 / 256 % 256;
+            uint mColorG = mColor / 256 % 256;
+            uint mColorB = mColor % 256;
+            uint mColorA = mColor / 256 / 256 / 256 % 256;
+            mRENVETOPickerView.SetTextColorCenter(UIColor.FromRGBA((byte) mColorR, (byte) mColorG, (byte) mColorB, (byte) mColorA), indexID);
         }
 
         public class OnSelectChangeListener : RENVETOPickerviewChangedDelegate

@@ -137,20 +137,20 @@ namespace Shared
         /// <param name="endColor"></param>
         public void SetProgressBarColors(uint startColor, uint endColor)
         {
-            uint startColorA = startColor / 256 / 256 % 256;
-            uint startColorR = startColor / 256 % 256;
-            uint startColorG = startColor % 256;
-            uint startColorB = startColor / 256 / 256 / 256 % 256;
+            uint startColorR = startColor / 256 / 256 % 256;
+            uint startColorG = startColor / 256 % 256;
+            uint startColorB = startColor % 256;
+            uint startColorA = startColor / 256 / 256 / 256 % 256;
             
-            UIColor mUIColorStart = UIColor.FromRGBA((byte)startColorA, (byte)startColorR, (byte)startColorG, (byte)startColorB);
+            UIColor mUIColorStart = UIColor.FromRGBA((byte)startColorR, (byte)startColorG, (byte)startColorB, (byte)startColorA);
 
-            uint mEndColorA = endColor / 256 / 256 % 256;
-            uint mEndColorR = endColor / 256 % 256;
-            uint mEndColorG = endColor % 256;
-            uint mEndColorB = endColor / 256 / 256 / 256 % 256;
+            uint mEndColorR = endColor / 256 / 256 % 256;
+            uint mEndColorG = endColor / 256 % 256;
+            uint mEndColorB = endColor % 256;
+            uint mEndColorA = endColor / 256 / 256 / 256 % 256;
 
 
-            UIColor mUIColorEnd = UIColor.FromRGBA((byte)mEndColorA, (byte)mEndColorR, (byte)mEndColorG, (byte)mEndColorB);
+            UIColor mUIColorEnd = UIColor.FromRGBA((byte)mEndColorR, (byte)mEndColorG, (byte)mEndColorB, (byte)mEndColorA);
 
 
             mRENVETOWaveSeekbar.SetProgressBarColors(mUIColorStart, mUIColorEnd);
@@ -165,12 +165,12 @@ namespace Shared
         {
             set
             {
-                uint mEndColorA = value / 256 / 256 % 256;
-                uint mEndColorR = value / 256 % 256;
-                uint mEndColorG = value % 256;
-                uint mEndColorB = value / 256 / 256 / 256 % 256;
-                mRENVETOWaveSeekbar.MWaveBorderColor = UIColor.FromRGBA((byte)mEndColorA, (byte)mEndColorR, (byte)mEndColorG,
-                    (byte)mEndColorB);
+                uint mEndColorR = value / 256 / 256 % 256;
+                uint mEndColorG = value / 256 % 256;
+                uint mEndColorB = value % 256;
+                uint mEndColorA = value / 256 / 256 / 256 % 256;
+                mRENVETOWaveSeekbar.MWaveBorderColor = UIColor.FromRGBA((byte)mEndColorR, (byte)mEndColorG, (byte)mEndColorB,
+                    (byte)mEndColorA);
                 mRENVETOWaveSeekbar.SetNeedsDisplay();
             }
         }
@@ -198,12 +198,12 @@ namespace Shared
         {
             set
             {
-                uint mEndColorA = value / 256 / 256 % 256;
-                uint mEndColorR = value / 256 % 256;
-                uint mEndColorG = value % 256;
-                uint mEndColorB = value / 256 / 256 / 256 % 256;
-                mRENVETOWaveSeekbar.MProgressTextColor = UIColor.FromRGBA((byte)mEndColorA, (byte)mEndColorR, (byte)mEndColorG,
-                    (byte)mEndColorB);
+                uint mEndColorR = value / 256 / 256 % 256;
+                uint mEndColorG = value / 256 % 256;
+                uint mEndColorB = value % 256;
+                uint mEndColorA = value / 256 / 256 / 256 % 256;
+                mRENVETOWaveSeekbar.MProgressTextColor = UIColor.FromRGBA((byte)mEndColorR, (byte)mEndColorG, (byte)mEndColorB,
+                    (byte)mEndColorA);
             }
         }
 
