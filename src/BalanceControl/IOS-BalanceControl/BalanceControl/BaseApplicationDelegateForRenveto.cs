@@ -127,7 +127,6 @@ namespace Shared
 			var tokenStr = BitConverter.ToString (deviceToken.ToArray ()).Replace ("-", "").ToLowerInvariant ();
 			if (!string.IsNullOrWhiteSpace (tokenStr)) {
 
-				tokenStr = tokenStr.Trim ('<').Trim ('>').Replace (" ", "");
 				RENVETOUtils.WriteLine ("DeviceToken:" + tokenStr);
 			}
 			if (NSUserDefaults.StandardUserDefaults.StringForKey ("PushDeviceToken") != tokenStr) {
